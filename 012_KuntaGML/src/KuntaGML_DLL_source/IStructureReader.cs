@@ -1,0 +1,7 @@
+namespace Cyvovo.Beldalio.KuntaGml
+{
+    interface IStructureReader
+    {
+        KuntaGmlObject ReadStructure();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Cyvovo.Beldalio.KuntaGml
+{
+    interface IStructureWriter
+    {
+        bool WriteStructure(KuntaGmlObject root);
+    }
+}
