@@ -92,8 +92,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public Document CurrentDocument => MdiActiveDocument;
     }
 
-    public sealed class DocumentLock : IDisposable { public void Dispose() { } }
-
     public class Document
     {
         readonly Dictionary<string, object> lispSymbols = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
@@ -101,7 +99,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public Database Database { get; }
         public Editor Editor { get; }
         public string Name { get; }
-        public DocumentLock LockDocument() => new DocumentLock();
         public object GetLispSymbol(string name) => lispSymbols.TryGetValue(name, out var v) ? v : null;
         public void SetLispSymbol(string name, object value) => lispSymbols[name] = value;
         /// <summary>Queues text for the command line; the host runs it when the current command has ended.</summary>
@@ -127,9 +124,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public static class SymbolUtilityServices
     {
-        public const string BlockModelSpaceName = BlockTableRecord.ModelSpace;
         public static ObjectId GetBlockModelSpaceId(Database db) => db.BlockTable[BlockTableRecord.ModelSpace];
-        public static ObjectId GetBlockPaperSpaceId(Database db) => db.BlockTable[BlockTableRecord.PaperSpace];
         /// <summary>Throws for a name AutoCAD refuses: empty, too long, or with &lt;&gt;/\":;?*|,=` (vertical bar allowed if asked).</summary>
         public static void ValidateSymbolName(string name, bool allowVerticalBar)
         {
@@ -137,7 +132,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 || name.Any(c => "<>/\\\":;?*,=`".IndexOf(c) >= 0 || c == '|' && !allowVerticalBar || c < ' '))
                 throw new Exception(ErrorStatus.InvalidSymbolTableName, name);
         }
-        public static bool IsBlockModelSpaceName(string name) => string.Equals(name, BlockTableRecord.ModelSpace, StringComparison.OrdinalIgnoreCase);
         /// <summary>The block name a drawing file is inserted under: its file name without folder and extension.</summary>
         public static string GetBlockNameFromInsertPathName(string pathName) => System.IO.Path.GetFileNameWithoutExtension(Host.LocalPath(pathName));
     }

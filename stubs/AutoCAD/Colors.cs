@@ -8,8 +8,6 @@ namespace Autodesk.AutoCAD.Colors
         Color(ColorMethod method, short index) { ColorMethod = method; ColorIndex = index; }
         public ColorMethod ColorMethod { get; }
         public short ColorIndex { get; }
-        public bool IsByLayer => ColorMethod == ColorMethod.ByLayer || ColorIndex == 256;
-        public bool IsByBlock => ColorMethod == ColorMethod.ByBlock || ColorIndex == 0;
         public static Color FromColorIndex(ColorMethod method, short index)
         {
             if (method == ColorMethod.ByLayer) index = 256; else if (method == ColorMethod.ByBlock) index = 0;

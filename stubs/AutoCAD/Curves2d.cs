@@ -44,7 +44,6 @@ namespace Autodesk.AutoCAD.Geometry
         public CircularArc2d(Point2d center, double radius) { Center = center; Radius = radius; start = center + new Vector2d(radius, 0); sweep = 2 * Math.PI; }
         public Point2d Center { get; private set; }
         public double Radius { get; private set; }
-        public bool IsClockWise => sweep < 0;
 
         /// <summary>The arc from startPoint to endPoint; bulge is tan(included angle / 4) (bulgeFlag false) or the arc's height over the chord (true).</summary>
         public CircularArc2d Set(Point2d startPoint, Point2d endPoint, double bulge, bool bulgeFlag)

@@ -72,7 +72,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsErased => Obj != null && Obj.IsErased;
         public Handle Handle => Obj?.Handle ?? new Handle(0);
         public Database Database => Obj?.Database;
-        public RXClass ObjectClass => Obj == null ? null : RXClass.GetClass(Obj.GetType());
         public DBObject GetObject(OpenMode mode) => GetObject(mode, false);
         public DBObject GetObject(OpenMode mode, bool openErased) => Obj.Database.TransactionManager.GetObject(this, mode, openErased);
         public static bool operator ==(ObjectId a, ObjectId b) => ReferenceEquals(a.Obj, b.Obj);
@@ -116,7 +115,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal long handle;
         internal DBObject owner;
         internal bool erased;
-        internal bool writeEnabled = true;
 
         public Database Database => db;
         public ObjectId ObjectId => db == null ? ObjectId.Null : new ObjectId(this);
@@ -124,10 +122,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Handle Handle => new Handle(handle);
         public ObjectId OwnerId => owner?.ObjectId ?? ObjectId.Null;
         public bool IsErased => erased;
-        public bool IsNewObject => db == null;
-        public bool IsWriteEnabled => writeEnabled;
-        public bool IsReadEnabled => true;
-        public virtual bool IsDisposed => false;
 
         /// <summary>The DXF name of the object's class, used by selection filters.</summary>
         internal virtual string DxfName => DxfNameOf(GetType());
@@ -165,8 +159,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return a == null ? null : new ResultBuffer(a);
         }
 
-        public void UpgradeOpen() { db?.TransactionManager.TopTransaction?.Touch(this); writeEnabled = true; }
-        public void DowngradeOpen() { }
+        public void UpgradeOpen() { db?.TransactionManager.TopTransaction?.Touch(this); }
         public void Erase() => Erase(true);
         public virtual void Erase(bool erasing)
         {
@@ -212,7 +205,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public DBDictionaryEntry(string key, ObjectId value) { Key = key; Value = value; }
         public string Key { get; }
         public ObjectId Value { get; }
-        public ObjectId m_value => Value;
     }
 
     public class DBDictionary : DBObject, IEnumerable<DBDictionaryEntry>
@@ -222,13 +214,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool Contains(string key) => entries.Any(e => string.Equals(e.Key, key, StringComparison.OrdinalIgnoreCase) && !e.Value.IsErased);
         public ObjectId GetAt(string key) => entries.FirstOrDefault(e => string.Equals(e.Key, key, StringComparison.OrdinalIgnoreCase))?.Value ?? throw new Exception(ErrorStatus.KeyNotFound, key);
         public ObjectId this[string key] => GetAt(key);
-        public ObjectId SetAt(string key, DBObject value)
-        {
-            entries.RemoveAll(e => string.Equals(e.Key, key, StringComparison.OrdinalIgnoreCase));
-            if (value.db == null) db.AddObject(value, this);
-            entries.Add(new DBDictionaryEntry(key, value.ObjectId));
-            return value.ObjectId;
-        }
         public IEnumerator<DBDictionaryEntry> GetEnumerator() => entries.Where(e => !e.Value.IsErased).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -237,7 +222,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public string LayoutName { get; set; }
         public ObjectId BlockTableRecordId { get; internal set; }
-        public int TabOrder { get; set; }
     }
 
     public class TransactionManager
@@ -247,15 +231,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal TransactionManager(Database db) { this.db = db; }
         public Database Database => db;
         public Transaction StartTransaction() { var t = new Transaction(this); stack.Add(t); return t; }
-        public Transaction StartOpenCloseTransaction() => StartTransaction();
         public Transaction TopTransaction => stack.Count == 0 ? null : stack[stack.Count - 1];
-        public int NumberOfActiveTransactions => stack.Count;
         public DBObject GetObject(ObjectId id, OpenMode mode) => GetObject(id, mode, false);
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased)
         {
             if (id.IsNull) throw new Exception(ErrorStatus.NullObjectId);
             if (id.Obj.erased && !openErased) throw new Exception(ErrorStatus.WasErased);
-            if (mode == OpenMode.ForWrite) { TopTransaction?.Touch(id.Obj); id.Obj.writeEnabled = true; }
+            if (mode == OpenMode.ForWrite) TopTransaction?.Touch(id.Obj);
             return id.Obj;
         }
         public void AddNewlyCreatedDBObject(DBObject obj, bool add)

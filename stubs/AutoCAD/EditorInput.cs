@@ -79,10 +79,7 @@ namespace Autodesk.AutoCAD.EditorInput
     public class PromptSelectionOptions
     {
         public string MessageForAdding { get; set; }
-        public string MessageForRemoval { get; set; }
         public bool SingleOnly { get; set; }
-        public bool SinglePickInSpace { get; set; }
-        public bool AllowDuplicates { get; set; }
         public KeywordCollection Keywords { get; } = new KeywordCollection();
     }
 
@@ -129,7 +126,6 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         readonly TypedValue[] values;
         public SelectionFilter(TypedValue[] value) { values = value ?? new TypedValue[0]; }
-        public TypedValue[] GetFilter() => values;
 
         internal bool Matches(DBObject o)
         {
@@ -198,20 +194,6 @@ namespace Autodesk.AutoCAD.EditorInput
             return new PromptResult(PromptStatus.OK, a);
         }
 
-        public PromptResult GetKeywords(PromptKeywordOptions o)
-        {
-            while (true)
-            {
-                string a = Host.NextAnswer(o.Text + (o.Keywords.Default != null ? " <" + o.Keywords.Default + ">:" : ":"));
-                if (a == null) return new PromptResult(PromptStatus.Cancel, "");
-                if (a == "" && o.Keywords.Default != null) a = o.Keywords.Default;
-                if (a == "" && o.AllowNone) return new PromptResult(PromptStatus.None, "");
-                var k = o.Keywords.Match(a);
-                if (k != null) return new PromptResult(PromptStatus.OK, k.GlobalName);
-                WriteMessage("\nVirheellinen valinta.");
-                if (Host.Answers.Count == 0 && Host.In == null) return new PromptResult(PromptStatus.Cancel, "");
-            }
-        }
 
         public PromptPointResult GetPoint(string message) => GetPoint(new PromptPointOptions(message));
         /// <summary>An answer "x,y[,z]" is a point; a keyword answer gives Keyword; Enter gives None.</summary>

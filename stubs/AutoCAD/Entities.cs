@@ -70,7 +70,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Line() { }
         public Line(Point3d start, Point3d end) { StartPoint = start; EndPoint = end; }
         public double Length => StartPoint.DistanceTo(EndPoint);
-        public Vector3d Delta => EndPoint - StartPoint;
         public override void TransformBy(Matrix3d m) { StartPoint = StartPoint.TransformBy(m); EndPoint = EndPoint.TransformBy(m); }
     }
 
@@ -280,8 +279,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
         internal override string DxfName => "3DFACE";
         public Point3d GetVertexAt(short index) => pts[index];
-        public void SetVertexAt(short index, Point3d p) { var n = (Point3d[])pts.Clone(); n[index] = p; pts = n; }
-        public bool IsEdgeVisibleAt(short index) => visible[index];
         public override void TransformBy(Matrix3d m) => pts = pts.Select(p => p.TransformBy(m)).ToArray();
     }
 

@@ -77,7 +77,6 @@ namespace Autodesk.AutoCAD.Geometry
         public Vector2d DivideBy(double d) => new Vector2d(X / d, Y / d);
         public Vector2d MultiplyBy(double d) => new Vector2d(X * d, Y * d);
         public double DotProduct(Vector2d v) => X * v.X + Y * v.Y;
-        public double GetAngleTo(Vector2d v) => Math.Acos(Math.Max(-1, Math.Min(1, GetNormal().DotProduct(v.GetNormal()))));
         public bool IsParallelTo(Vector2d v, Tolerance t) => Math.Abs(GetNormal().X * v.GetNormal().Y - GetNormal().Y * v.GetNormal().X) <= t.EqualVector;
         public bool IsCodirectionalTo(Vector2d v, Tolerance t) => IsParallelTo(v, t) && DotProduct(v) > 0;
         public bool IsPerpendicularTo(Vector2d v, Tolerance t) => Math.Abs(GetNormal().DotProduct(v.GetNormal())) <= t.EqualVector;
@@ -123,11 +122,9 @@ namespace Autodesk.AutoCAD.Geometry
         readonly double[] m;
         Matrix3d(double[] v) { m = v; }
         double[] M => m ?? new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
-        public static Matrix3d Identity => new Matrix3d(null);
         public double this[int row, int col] => M[row * 4 + col];
         public static Matrix3d Displacement(Vector3d v) => new Matrix3d(new double[] { 1, 0, 0, v.X, 0, 1, 0, v.Y, 0, 0, 1, v.Z, 0, 0, 0, 1 });
         internal static Matrix3d Diagonal(double x, double y, double z) => new Matrix3d(new double[] { x, 0, 0, 0, 0, y, 0, 0, 0, 0, z, 0, 0, 0, 0, 1 });
-        public static Matrix3d Scaling(double s, Point3d c) => Displacement(c - Point3d.Origin) * Diagonal(s, s, s) * Displacement(Point3d.Origin - c);
         public static Matrix3d Rotation(double a, Vector3d axis, Point3d c)
         {
             var u = axis.GetNormal(); double cs = Math.Cos(a), sn = Math.Sin(a), t = 1 - cs;
@@ -143,8 +140,6 @@ namespace Autodesk.AutoCAD.Geometry
             for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) for (int k = 0; k < 4; k++) r[i * 4 + j] += x[i * 4 + k] * y[k * 4 + j];
             return new Matrix3d(r);
         }
-        public Matrix3d PreMultiplyBy(Matrix3d l) => l * this;
-        public Matrix3d PostMultiplyBy(Matrix3d r) => this * r;
         internal Point3d Apply(Point3d p, double w)
         {
             var x = M;

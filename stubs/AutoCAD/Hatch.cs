@@ -17,7 +17,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public int NumberOfLoops => ownLoops?.Count ?? loops.Count;
         public void SetHatchPattern(HatchPatternType type, string name) { PatternType = type; PatternName = name; }
         public void AppendLoop(HatchLoopTypes type, ObjectIdCollection ids) => loops.Add(new ObjectIdCollection(ids.ToArray()));
-        public ObjectIdCollection GetAssociatedObjectIds() => new ObjectIdCollection(loops.SelectMany(l => l).ToArray());
 
         public double PatternAngle { get; set; }
         public double PatternSpace { get; set; } = 1;

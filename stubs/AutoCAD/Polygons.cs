@@ -92,7 +92,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal HatchLoop(HatchLoopTypes type, BulgeVertexCollection polyline) { LoopType = type; Polyline = polyline; }
         public HatchLoopTypes LoopType { get; }
         public BulgeVertexCollection Polyline { get; }
-        public bool IsPolyline => (LoopType & HatchLoopTypes.Polyline) != 0;
         public Curve2dCollection Curves
         {
             get
@@ -154,7 +153,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public string Name { get; set; } = "";
         public string Description { get; set; } = "";
-        public string SubLocation { get; set; } = "";
     }
 
     public class HyperLinkCollection : List<HyperLink> { }

@@ -48,8 +48,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId LinetypeTableId => LinetypeTable.ObjectId;
         public ObjectId TextStyleTableId => TextStyleTable.ObjectId;
         public ObjectId RegAppTableId => RegAppTable.ObjectId;
-        public ObjectId ViewTableId => ViewTable.ObjectId;
-        public ObjectId NamedObjectsDictionaryId => NamedObjects.ObjectId;
         public ObjectId LayoutDictionaryId => Layouts.ObjectId;
         public ObjectId CurrentSpaceId => BlockTable[BlockTableRecord.ModelSpace];
         public ObjectId Clayer { get; set; }
@@ -78,9 +76,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             objects.Remove(o.handle);
             o.db = null; o.owner = null;
         }
-
-        public ObjectId GetObjectId(bool createIfNotFound, Handle h, int reserved) =>
-            objects.TryGetValue(h.Value, out var o) ? o.ObjectId : throw new Exception(ErrorStatus.KeyNotFound, h.ToString());
 
         public bool TryGetObjectId(Handle h, out ObjectId id) { id = objects.TryGetValue(h.Value, out var o) ? o.ObjectId : ObjectId.Null; return !id.IsNull; }
 
@@ -142,7 +137,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 name = value;
             }
         }
-        public bool IsDependent => name.Contains("|");
     }
 
     public abstract class SymbolTable : DBObject, IEnumerable
@@ -212,7 +206,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal IEnumerable<Entity> Entities => entities.Where(e => !e.erased);
         public Point3d Origin { get; set; }
         public bool IsLayout => Name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase) || Name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase);
-        public bool IsAnonymous => Name.StartsWith("*") && !IsLayout;
         public bool HasAttributeDefinitions => Entities.Any(e => e is AttributeDefinition);
 
         public ObjectId AppendEntity(Entity entity)

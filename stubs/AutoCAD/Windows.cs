@@ -20,9 +20,6 @@ namespace Autodesk.AutoCAD.Windows
 
     public abstract class DropTarget
     {
-        public virtual void OnDragEnter(DragEventArgs e) { }
-        public virtual void OnDragLeave() { }
-        public virtual void OnDragOver(DragEventArgs e) { }
         public virtual void OnDrop(DragEventArgs e) { }
     }
 

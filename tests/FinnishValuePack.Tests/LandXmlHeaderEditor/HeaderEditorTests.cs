@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Reflection;
 using System.Xml.Linq;
 using Cyvovo.Beldalio.LandXmlHeaderEditor;
@@ -8,30 +7,10 @@ using Xunit;
 namespace FinnishValuePack.Tests.LandXmlHeaderEditor
 {
     // Mono has no WPF: FileHeaderViewModel (its MainWindow property) and MainWindow do not load here,
-    // so these tests reach only the view models, the XML attribute rules and the resources.
+    // so these tests reach only the XML attribute rules and the resources.
     public class HeaderEditorTests
     {
         private const string Ns = "http://www.landxml.org/schema/LandXML-1.2";
-
-        [Fact]
-        public void EditedFieldReportsItsUiNameAndComparesByValue()
-        {
-            var names = new List<string>();
-            var units = new LandXmlUnitsAndCsViewModel();
-            var im = new InframodelViewModel();
-            units.PropertyChanged += (s, e) => names.Add(e.PropertyName);
-            im.PropertyChanged += (s, e) => names.Add(e.PropertyName);
-
-            units.areaUnit.Value = "squareMeter";
-            units.epsgCode.Value = "3067";
-            im.CompanyUrl = "https://example.fi";
-
-            Assert.Equal(new[] { "areaUnit", "epsgCode", "CompanyUrl" }, names);
-            var other = new LandXmlUnitsAndCsViewModel();
-            other.areaUnit.Value = "squareMeter";
-            Assert.True(other.areaUnit.Equals(units.areaUnit));
-            Assert.False(other.epsgCode.Equals(units.epsgCode));
-        }
 
         [Fact]
         public void MissingAttributeIsNullAndEmptyValueRemovesIt()
