@@ -111,7 +111,7 @@ namespace StringLineEditor
       }
       else
       {
-        lineId = string.Format("{0:0.00}", surface);
+        lineId = string.Format(CultureInfo.InvariantCulture, "{0:0.00}", surface);
       }
 
       isOk = true;

@@ -135,7 +135,7 @@ namespace StringLineEditor
 
         protected static string WritePt(Point3d pt)
         {
-            return String.Format("{0:F3} {1:F3} {2:F3}", pt.Y, pt.X, pt.Z);
+            return String.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "{0:F3} {1:F3} {2:F3}", pt.Y, pt.X, pt.Z);
         }
 
         protected static Point3d? ReadPt(string value)

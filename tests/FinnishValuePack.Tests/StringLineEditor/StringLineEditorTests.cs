@@ -119,13 +119,13 @@ namespace FinnishValuePack.Tests.StringLineEditor
             Assert.Contains("Line Handle=310 StartPoint=20,20,12 ", run.Output);
         }
 
-        static string CrossSections()
+        static string CrossSections(int[] stations = null, int[] midAt = null)
         {
             var text = "ACSTANDIN-DWG 1\nRegAppTableRecord Name=\"PI\"\nLayerTableRecord Name=\"M10090_P\"\nBlockTableRecord Name=\"*Model_Space\"\n";
-            foreach (var st in new[] { 0, 10, 20 })
+            foreach (var st in stations ?? new[] { 0, 10, 20 })
             {
                 text += "  Polyline3d Layer=\"M10090_P\"\n";
-                var pts = st == 10 ? new[] { "-5 9.5 10", "-3.5 10 9", "0 10.2 9", "1.75 10.1 9", "3.5 10 9", "5 9.5 10" } : new[] { "-5 9.5 10", "-3.5 10 9", "0 10.2 9", "3.5 10 9", "5 9.5 10" };
+                var pts = (midAt ?? new[] { 10 }).Contains(st) ? new[] { "-5 9.5 10", "-3.5 10 9", "0 10.2 9", "1.75 10.1 9", "3.5 10 9", "5 9.5 10" } : new[] { "-5 9.5 10", "-3.5 10 9", "0 10.2 9", "3.5 10 9", "5 9.5 10" };
                 foreach (var p in pts.Select(p => p.Split(' ')))
                     text += "    PolylineVertex3d Position=" + p[0] + "," + st + "," + p[1] + "\n      XData 1001 \"PI\"\n      XData 1040 " + p[2] +
                             "\n      XData 1040 " + p[0] + "\n      XData 1040 " + st + "\n      XData 1040 0\n";
@@ -149,7 +149,8 @@ namespace FinnishValuePack.Tests.StringLineEditor
         {
             var run = new HostRun();
             run.File("xs.dwg", CrossSections());
-            run.Run("open xs.dwg", "answer all", "answer K", "command MILEREXCombineCrossSections", "dump");
+            run.Run("culture fi-FI", "open xs.dwg", "answer all", "answer K", // line names in invariant numbers under Finnish settings too
+                    "command MILEREXCombineCrossSections", "dump");
             Assert.True(run.ExitCode == 0, run.Output);
             Assert.Matches("Layer=\"T00127_-5.00\".*\n.*Position=-5,0,9.5 .*\n.*Position=-5,10,9.5 .*\n.*Position=-5,20,9.5 ", run.Output);
             Assert.Matches("Layer=\"T00127_3.50\".*\n.*Position=3.5,0,10 .*\n.*Position=3.5,10,10 .*\n.*Position=3.5,20,10 ", run.Output);
@@ -157,18 +158,31 @@ namespace FinnishValuePack.Tests.StringLineEditor
         }
 
         [Fact]
-        public void ExportStringsWritesANewFileWithSurfaceLinesAndPlanFeatures()
+        public void CombineCrossSectionsWithoutConnectingEndsTheStringsWhereThePointCountChangesAndStartsNewOnes()
         {
-            var run = RunOnRoad("answer tie.xml", "command MILEREXImportStrings", "answer tie.xml", "command MILEREXImportSurface",
+            var run = new HostRun();
+            run.File("xs.dwg", CrossSections(new[] { 0, 10, 20, 30 }, new[] { 20, 30 }));
+            run.Run("open xs.dwg", "answer all", "answer E", "command MILEREXCombineCrossSections", "dump");
+            Assert.True(run.ExitCode == 0, run.Output);
+            // the 1.75 point comes at station 20: the strings so far end at 10 and new ones start at 20
+            Assert.Matches("Layer=\"T00127_3.50\".*\n.*Position=3.5,0,10 .*\n.*Position=3.5,10,10 .*\n  Polyline3d", run.Output);
+            Assert.Matches("Layer=\"T00127_3.50\".*\n.*Position=3.5,20,10 .*\n.*Position=3.5,30,10 ", run.Output);
+            Assert.Matches("Layer=\"T00127_1.75\".*\n.*Position=1.75,20,10.1 .*\n.*Position=1.75,30,10.1 ", run.Output);
+        }
+
+        [Fact]
+        public void ExportStringsWritesANewFileWithSurfaceLinesAndPlanFeaturesInInvariantNumbersUnderFinnishSettings()
+        {
+            var run = RunOnRoad("culture fi-FI", "answer tie.xml", "command MILEREXImportStrings", "answer tie.xml", "command MILEREXImportSurface",
                 "answer tie.xml", "command MILEREXImportPlanFeatures",
                 "field checkBoxNewFile 1", "field radioButtonAsAlignment 1", "field textBoxSurfaceName Pinta", "field textBoxSurfaceCode 201100",
                 "field textBoxProjectName Testi", "field textBoxPlanFeaturesName Varusteet", "click buttonOk",
-                "answer uusi.xml", "answer 14 19", "answer all", "answer 26", "command MILEREXExportStrings");
+                "answer uusi.xml", "answer 19 14", "answer all", "answer 26", "command MILEREXExportStrings"); // lines chosen right to left
             Assert.Contains("2 taiteviivaa, 1 väylävarustetta, 2 kolmiota ja 4 pistettä kirjoitettu tiedostoon uusi.xml.", run.Output);
             var x = XDocument.Load(Path.Combine(run.Dir, "uusi.xml")).Root;
             Assert.Equal("Testi", (string)x.Element(Lx + "Project").Attribute("name"));
             Assert.Equal(new[] { "2 4 3", "1 2 3" }, x.Descendants(Lx + "F").Select(f => f.Value));
-            Assert.Equal("100.000000 0.000000 10.000000 110.000000 0.000000 10.500000 120.000000 0.000000 11.000000",
+            Assert.Equal("100.000000 3.500000 10.100000 110.000000 3.500000 10.600000 120.000000 3.500000 11.100000",
                 x.Element(Lx + "Alignments").Element(Lx + "Alignment").Descendants(Lx + "PntList3D").Single().Value);
             var layers = x.Element(Lx + "Alignments").Elements(Lx + "Feature").Single();
             Assert.Equal("IM_stringlineLayers", (string)layers.Attribute("code"));

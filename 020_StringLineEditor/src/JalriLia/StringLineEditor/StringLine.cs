@@ -58,7 +58,7 @@ namespace StringLineEditor
                     var infraCodeAndRest = AlignmentName.Split(' ')[0]; // esim. -5.7_200m etc.
                     var codeParts = infraCodeAndRest.Split('_');
                     double mainCode;
-                    double.TryParse(codeParts[0], out mainCode);
+                    double.TryParse(codeParts[0], NumberStyles.Any, NumberFormatInfo.InvariantInfo, out mainCode);
                     var code = (int)(mainCode * 100 + (mainCode < 0 ? -0.001 : 0.001));
                     if (codeParts.Length > 1)
                     {
@@ -319,7 +319,7 @@ namespace StringLineEditor
 
         private string AsString(Point3d pt)
         {
-            return string.Format("{0:0.000000} {1:0.000000} {2:0.000000}", pt.Y, pt.X, pt.Z);
+            return string.Format(NumberFormatInfo.InvariantInfo, "{0:0.000000} {1:0.000000} {2:0.000000}", pt.Y, pt.X, pt.Z);
         }
 
         /// <summary>

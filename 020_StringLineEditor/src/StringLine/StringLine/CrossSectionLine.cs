@@ -254,10 +254,14 @@ namespace StringLineEditor
         {            
             if (previousSectionPoints == null || previousSectionPoints.Count != sectionPoints.Count)
             {
-                var endedSections = new Dictionary<int, Tuple<string, List<Point3d>>>();
+                var endedSections = new Dictionary<int, Tuple<string, List<Point3d>>>(sectionStrings);
                 if (tryConnectAtChangeStations && previousSectionPoints != null)
                 {
                     ExtendStringLines(sectionStrings, sectionPoints, out endedSections);
+                }
+                else
+                {
+                    sectionStrings.Clear();
                 }
                 DrawStringlines(tr, endedSections, centerlineNr);
             }
