@@ -200,7 +200,7 @@ namespace EVROTRO.TreeMenu
 			if (tmi == null) {
 				return;
 			}
-			if (!tmi.IsCommand) {
+			if (!tmi.IsCommand || tmi.disabled) {
 				return;
 			}
 			if (IsCommandActive()) {
