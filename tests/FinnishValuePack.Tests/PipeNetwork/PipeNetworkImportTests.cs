@@ -40,8 +40,9 @@ namespace FinnishValuePack.Tests.PipeNetwork
             Assert.Matches("Arc Handle=\\w+ Center=2500101,6700100,5 Radius=1 ", o);
             Assert.Matches("Circle Handle=\\w+ Center=2500150,6700100,4.5 Normal=0,0,1 Radius=0.15 ", o);
             Assert.Contains("XData 1001 \"VNNPLXSTRUCT\"\n    XData 1000 \"RectStruct\"\n    XData 1000 \"JK3\"", o);
-            // the struct with a malformed centre is left out and reported; the rest of its network is drawn
+            // the structs with a malformed or no centre are left out and reported; the rest of their network is drawn
             Assert.Contains("[ikkuna] Tuonnin virheet\nRakenne: ", o);
+            Assert.Contains("Rakenne \"VK4\": Keskipistettä ei löydy, hylätään.", o);
             Assert.DoesNotContain("2500200", o.Substring(o.IndexOf("ACSTANDIN-DWG")));
             Assert.DoesNotContain("SweptSurface", o);
         }

@@ -833,7 +833,7 @@ namespace Im2PipeNetworkImport
 
 		private string GetStructCenterString(XmlNode structNode)
 		{
-			return structNode.SelectSingleNode("lx:Center", nsMgr).InnerText;
+			return structNode.SelectSingleNode("lx:Center", nsMgr)?.InnerText ?? "";
 		}
 
 		private double GetPipeElev(XmlNode structNode, string refPipe)
