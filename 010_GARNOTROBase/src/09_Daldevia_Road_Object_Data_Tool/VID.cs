@@ -959,6 +959,7 @@ namespace GARNOTRO.Base
 			ArrayList alArray = new ArrayList();			// Process contents for file
 			string[] sArray = new string[5];				// Content of one line, to be processed
 
+			polku = dpolku = fpolku = "";
 			ArxApplication.Document acCurDoc = ArxApplication.Core.Application.DocumentManager.MdiActiveDocument;
 			if (acCurDoc == null)	//Safety check
 				return RTNORM;
@@ -1017,7 +1018,7 @@ namespace GARNOTRO.Base
 				rko = rk.GetValue("RootDirectory");
 				if (rko != null)
 				{
-					rootDirectory = rko.ToString().TrimEnd('\\') + @"\";
+					rootDirectory = rko.ToString().TrimEnd('\\', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 					vid_cfgname = rootDirectory + "vpconfig.cfg";
 				}
 			}
@@ -1339,6 +1340,10 @@ namespace GARNOTRO.Base
 				}
 				else if(sArray[0] == "VIATE")
 					vid_viate = rootDirectory + sArray[1];
+				else if(sArray[0] == "DBSPR")
+					vid_dbsprog = sArray[1];
+				else if(sArray[0] == "ADSPR")
+					vid_adsprog = sArray[1];
 				else if(sArray[0] == "VIDDB")
 				{
 					if(sArray[1].ToUpper()[0] == 'Y')

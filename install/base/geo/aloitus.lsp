@@ -1,0 +1,2 @@
+; GEO: sovelluksen aloitustiedosto, jonka vid_vars hakee sovelluksen hakemistosta.
+(princ)

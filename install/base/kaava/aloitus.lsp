@@ -1,0 +1,2 @@
+; KAAVA: sovelluksen aloitustiedosto, jonka vid_vars hakee sovelluksen hakemistosta.
+(princ)

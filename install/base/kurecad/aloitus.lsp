@@ -1,0 +1,2 @@
+; KURECAD: sovelluksen aloitustiedosto, jonka vid_vars hakee sovelluksen hakemistosta.
+(princ)
