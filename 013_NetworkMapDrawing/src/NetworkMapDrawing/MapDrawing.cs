@@ -105,6 +105,7 @@ namespace NetworkMap
 
         private bool ReadCfg()
         {
+            m_cfg.Clear();
             Database db = AcApplication.DocumentManager.MdiActiveDocument.Database;
             string dwgName = AcApplication.DocumentManager.MdiActiveDocument.Name;
             dwgName = dwgName.Substring(0, dwgName.Length - 4);

@@ -98,10 +98,12 @@ namespace FinnishValuePack.Tests.NetworkMap
             var run = new HostRun();
             run.File("alue.dwg", "ACSTANDIN-DWG 1\nBlockTableRecord Name=\"*Model_Space\"\n");
             run.File("alue.cfg", "; alueen asetukset\nscale 0.25\nsscale 2\nuser kure kure\n");
-            run.Run("open alue.dwg", "support " + KureCad, "registry DbConnectString KUREMAP",
-                "lisp (kr_drawfromdb '(\"V100\") nil '(\"0\" \"0\" \"0\" \"0\" \"1\" \"0\" \"0\") nil 1.0)", "dump");
+            // First a drawing with kurecad.cfg (jmscale 0.5, the password asked): none of its settings stay for alue.dwg.
+            string draw = "lisp (kr_drawfromdb '(\"V100\") nil '(\"0\" \"0\" \"0\" \"0\" \"1\" \"0\" \"0\") nil 1.0)";
+            run.Run("support " + KureCad, "registry DbConnectString KUREMAP", "field textBoxPasswd kure", "click buttonConnect", draw,
+                "open alue.dwg", draw, "dump");
             Assert.True(run.ExitCode == 0, run.Output);
-            Assert.DoesNotContain("[dialogi", run.Output);
+            Assert.Single(run.Output.Split('\n'), l => l.StartsWith("[dialogi"));
             Assert.Contains("Position=25496000,6672000,0 Rotation=0 ScaleFactors=2,2,2 ", run.Output);
             Assert.Contains("TextString=\"160PE/PN10\" Height=10 ", run.Output);
         }
