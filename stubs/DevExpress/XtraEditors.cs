@@ -71,6 +71,13 @@ namespace DevExpress.XtraEditors
 
         public new RepositoryItemMemoEdit Properties => (RepositoryItemMemoEdit)base.Properties;
 
+        // The text with "\r\n" line breaks, as DevExpress gives it (Mono's text box gives "\n" for a typed Enter).
+        public override string Text
+        {
+            get { return base.Text.Replace("\r\n", "\n").Replace("\n", "\r\n"); }
+            set { base.Text = value; }
+        }
+
         public bool UseOptimizedRendering { get; set; }
     }
 

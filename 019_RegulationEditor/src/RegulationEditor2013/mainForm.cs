@@ -3368,8 +3368,8 @@ namespace RegulationEditor
                 dbDeleting = savedreg.DeleteFromDatabase(selreg, oConnection);
                 if (dbDeleting)
                 {
-                    tvRegulations.SelectedNode.Remove();
                     regus.Remove(selreg);
+                    tvRegulations.SelectedNode.Remove();
                     ClearSelection();            
                 }
                 else

@@ -206,7 +206,7 @@ namespace FinnishValuePack.Tests.NPRegulationLibraryEditor
             Assert.Equal(new[] { "1101" }, Rows("SELECT REGLAYER FROM NPAPREGSETTINGS WHERE REGCODE = 'Y_101'"));
 
             Get<TextEdit>("txtEditTaso").Text = "1102";
-            Get<MemoEdit>("memoEditSelitysFin").Text = "Kohteen numero.\r\nNumero ympyrässä.";
+            Get<MemoEdit>("memoEditSelitysFin").Text = "Kohteen numero.\nNumero ympyrässä.";   // Enter typed in Mono's text box
             Press("toolBarButtonSaveToDataBase");
             Assert.Equal(new[] { "1102|1" }, Rows("SELECT REGLAYER, REGTYPE FROM NPAPREGSETTINGS WHERE REGCODE = 'Y_101'"));
             Assert.Equal(new[] { "1|Kohteen numero.", "2|Numero ympyrässä." },

@@ -127,7 +127,7 @@ namespace FinnishValuePack.Tests.RegulationEditor
             Select("A_150");
             Click("menuItemAddAddRegulation");
             Assert.Equal("150-1", Get<TextEdit>("txtEditKoodi").Text);
-            Get<MemoEdit>("memoEditSelitysFin").Text = "Rakennusoikeus.\r\nToinen rivi.";
+            Get<MemoEdit>("memoEditSelitysFin").Text = "Rakennusoikeus.\nToinen rivi.";   // Enter typed in Mono's text box
             Get<MemoEdit>("memoEditSelitysSwe").Text = "Byggrätt.";
             Click("menuItemEditSaveChanges");
             Assert.Equal("Tallennettu.", dialogs.Messages.Last());
@@ -155,7 +155,7 @@ namespace FinnishValuePack.Tests.RegulationEditor
 
             Select("A_150-1");
             Click("menuItemEditUpdateRegulation");
-            Get<MemoEdit>("memoEditSelitysSwe").Text = "Egen text.\r\nAndra raden.";
+            Get<MemoEdit>("memoEditSelitysSwe").Text = "Egen text.\nAndra raden.";
             Get<CheckEdit>("chkEditPikavalinta").Checked = true;
             Click("menuItemEditSaveChanges");
             Assert.Equal(new[] { "FIN|Oma teksti.", "SWE|Egen text.", "SWE|Andra raden." },
@@ -168,6 +168,7 @@ namespace FinnishValuePack.Tests.RegulationEditor
         {
             if (RunElsewhere()) return;
             AddRegulation("A_150-1");
+            AddRegulation("A_150-2");
             Start();
             Select("A_001");
             Click("menuItemDeleteRemoveRegulation");
@@ -177,7 +178,8 @@ namespace FinnishValuePack.Tests.RegulationEditor
             Select("A_150-1");
             Click("menuItemDeleteRemoveRegulation");
             Assert.Empty(Rows("SELECT KOODI FROM VIDKASELI WHERE KOODI = 'A_150-1' UNION SELECT KOODI FROM VIDKATYPE WHERE KOODI = 'A_150-1'"));
-            Assert.DoesNotContain(mainForm.regus, r => r.Koodi == "A_150-1");
+            form.SearchFromRegulationsTree("A_150-");
+            Assert.Equal(new[] { "A_150-2" }, mainForm.haetutRegus.Select(r => r.Koodi));
         }
 
         private string Export()
