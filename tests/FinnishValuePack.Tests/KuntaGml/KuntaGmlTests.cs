@@ -117,6 +117,7 @@ namespace FinnishValuePack.Tests.KuntaGml
             Assert.Equal(Leaves(Feature(input, "KO1").Element(kanta + "sijainnit")), Leaves(Feature(output, "KO1").Element(kanta + "sijainnit")));
             Assert.Equal("12.5", (string)Feature(output, "KO1").Element(kanta + "korkeusarvo"));
             XElement fence = output.Descendants(kanta + "LuokittelematonViiva").Single();
+            Assert.Same(fence, Assert.Single(output.Descendants(kanta + "luokittelemattomatkohteet").Elements())); // the extent frame is not a feature
             Assert.Equal("385000.0000 6672100.0000 10.000 385200.0000 6672100.0000 10.000", fence.Descendants(Gml + "posList").Single().Value);
         }
 

@@ -40,6 +40,9 @@ namespace Cyvovo.Beldalio.KuntaGml
 
 			foreach (GeometryPacket grp in gpList)
 			{
+				string text = "";
+				if (gci.GetProperReverseMappingObject(grp.Geometry, grp.RenderSettings.Layer, ref text)?.Name == "kanta:KantakarttaAineisto/gml:boundedBy")
+					continue; // the extent frame: the export writes gml:boundedBy anew, it is no unclassified feature
 				if (gci.AddEntry(unconvertedRoot, grp))
 				{
 					convertedCount++;
