@@ -162,6 +162,7 @@ namespace Cyvovo.Beldalio.LandXmlHeaderEditor
 		private void ReadAndWriteWithCurrentValues(string readFile, string writeFile)
 		{
 			XDocument doc = LoadXml(readFile);
+			ChangeLandXmlVersion(doc);
 
 			RemoveExcessImCodingFeature(doc);
 			ReplaceUnits(doc);
@@ -179,6 +180,7 @@ namespace Cyvovo.Beldalio.LandXmlHeaderEditor
 
 		private static void LoadDataToViewModels(XDocument doc, LandXmlUnitsAndCsViewModel unitsAndCsViewModel, InframodelViewModel inframodelViewModel)
 		{
+			ChangeLandXmlVersion(doc);
 			RemoveExcessImCodingFeature(doc);
 			LoadUnits(doc, unitsAndCsViewModel);
 			LoadCoordinateSystem(doc, unitsAndCsViewModel);

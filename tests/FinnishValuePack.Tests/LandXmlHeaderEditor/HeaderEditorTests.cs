@@ -1,5 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
 using System.Xml.Linq;
 using Cyvovo.Beldalio.LandXmlHeaderEditor;
 using Cyvovo.Beldalio.LandXmlHeaderEditor.ViewModels;
@@ -45,6 +51,22 @@ namespace FinnishValuePack.Tests.LandXmlHeaderEditor
             author.SetOrRemoveAttributeValue("companyURL", "https://example.fi", Ns);
             Assert.Null(author.Attribute("company"));
             Assert.Equal("https://example.fi", (string)author.Attribute("companyURL"));
+        }
+
+        [Fact]
+        public void LoadingAndSavingTurnTheReadDocumentToTheChosenFileType()
+        {
+            // MainWindow does not load here: its loading (LoadDataToViewModels) and saving (ReadAndWriteWithCurrentValues)
+            // rules are read from the metadata; each calls ChangeLandXmlVersion (the chosen namespace and schema location).
+            using (var pe = new PEReader(File.OpenRead(typeof(InframodelViewModel).Assembly.Location)))
+            {
+                var md = pe.GetMetadataReader();
+                var window = md.GetTypeDefinition(md.TypeDefinitions.Single(t => md.GetString(md.GetTypeDefinition(t).Name) == "MainWindow"));
+                MethodDefinitionHandle Method(string name) => window.GetMethods().Single(m => md.GetString(md.GetMethodDefinition(m).Name) == name);
+                string call = BitConverter.ToString(new byte[] { 0x28 }.Concat(BitConverter.GetBytes(MetadataTokens.GetToken(Method("ChangeLandXmlVersion")))).ToArray());
+                foreach (string rule in new[] { "LoadDataToViewModels", "ReadAndWriteWithCurrentValues" })
+                    Assert.True(BitConverter.ToString(pe.GetMethodBody(md.GetMethodDefinition(Method(rule)).RelativeVirtualAddress).GetILBytes()).Contains(call), rule);
+            }
         }
 
         [Fact]
