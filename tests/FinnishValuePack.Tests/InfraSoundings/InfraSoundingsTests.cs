@@ -88,15 +88,15 @@ namespace FinnishValuePack.Tests.InfraSoundings
         [Fact]
         public void CheckerFillsMissingIdsAndDatesAndDropsBadRowsWithTheirLineNumber()
         {
-            string text = "TY 1 A\nTT PI 1 P1\nXY 1 2 3 01012024 P1\n 1.0 Sa\n-1 KI\nTY 1 A\nTT PI 1 P2\nXY 1 2 3 -\n 1.O Sa\n 2.0 Mr\n-1 KI\n";
+            string text = "! kommentti\nTY 1 A\nTT PI 1 P1\nXY 1 2 3 01012024 P1\n 1.0 Sa\n-1 KI\nTY 1 A\nTT PI 1 P2\nXY 1 2 3 -\n 1.O Sa\n 2.0 Mr\nLB x y z\n-1 KI\n";
             var checker = new TransferFileChecker(new SoundingTypeSelector(), new FileInfo(Write(text)), "B", 7, new DateTime(2024, 5, 6), false);
             var secondary = new TransferFileChecker(new SoundingTypeSelector(), new FileInfo(Write(text)), "B", 7, new DateTime(2024, 5, 6), true);
 
             Assert.Contains("XY 1.00 2.00 3.00 06052024 B7\n", checker.CheckEverything());
             Assert.Contains("XY 1.00 2.00 3.00 06052024 H01\n", secondary.CheckEverything());
-            TransferFileDroppedLine dropped = checker.GetDropped().DroppedLines.Single();
-            Assert.Equal("1.O Sa", dropped.Line);
-            Assert.Equal(9, dropped.Number);
+            // each at its line in the file, also when an earlier pass took out lines above it (the comment)
+            Assert.Equal(new[] { "! kommentti", "1.O Sa", "LB x y z" }, checker.GetDropped().DroppedLines.Select(l => l.Line));
+            Assert.Equal(new int?[] { 1, 10, 12 }, checker.GetDropped().DroppedLines.Select(l => l.Number));
         }
 
         [Fact]

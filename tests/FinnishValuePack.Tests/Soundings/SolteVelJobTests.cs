@@ -51,7 +51,7 @@ namespace FinnishValuePack.Tests.Soundings
         {
             Database("SD_PARAM");
             var run = new HostRun().Run("field textBoxUser soltevel", "field textBoxPasswd soltevel", "field textBoxDatasource SD_PARAM", "click buttonConnect",
-                "field checkBoxDiaGWDate 0", "field radioButtonDrawPipeAsLine 1", "field radioButtonMapWorkNumberId 1", "field checkBoxSaveSettings 1", "click buttonOK",
+                "field checkBoxDiaGWDate 0", "field checkBoxMapYearText 0", "field radioButtonDrawPipeAsLine 1", "field radioButtonMapWorkNumberId 1", "field checkBoxSaveSettings 1", "click buttonOK",
                 "lisp (SolteVelParameters17)");
 
             Assert.Contains("[dialogi Asetukset]", run.Output);
@@ -61,6 +61,7 @@ namespace FinnishValuePack.Tests.Soundings
             Assert.Contains("<GWDate>false</GWDate>", xml);
             Assert.Contains("<DrawPipe>2</DrawPipe>", xml);
             Assert.Matches("<Map>(.|\n)*<ProjOrWork>2</ProjOrWork>(.|\n)*</Map>", xml);
+            Assert.Matches("<YearText>false</YearText>(.|\n)*</Map>", xml); // on the Map page, not the one shown first
         }
 
         [Fact]

@@ -68,15 +68,18 @@ namespace FinnishValuePack.Tests.Soundings
         }
 
         [Fact]
-        public void Diagrams2MapDrawsTheDiagramsOfThePickedSymbolsAtTheirSoundings()
+        public void Diagrams2MapDrawsTheDiagramsOfThePickedSymbolsOfTheProjectAtTheirSoundings()
         {
-            string dump = Job("answer 22", "field comboBoxMapProjects P1", "click buttonMapPolyline", "click buttonMapOK", "lisp (SolteVelMap17)",
-                "answer 85 A1", "field comboBoxProjects P1", "click buttonSelectSoundings", "click buttonOK", "lisp (SolteVelDiagrams2Map17)");
+            string dump = Job("answer 22", "field comboBoxMapProjects P*", "click buttonMapPolyline", "click buttonMapOK", "lisp (SolteVelMap17)",
+                "answer 85 A1 BD", "field comboBoxProjects P1", "click buttonSelectSoundings", "field textBoxMarkingScale abc", "click buttonOK",
+                "field textBoxMarkingScale 500", "click buttonOK", "lisp (SolteVelDiagrams2Map17)");
 
+            Assert.Contains("; kenttä ei kelpaa: painiketta buttonOK ei painettu", dump); // "abc": OK not clicked, the next answer's is
             Assert.Contains("(SolteVelDiagrams2Map17)\n1", dump);
             Assert.Matches("DBText Handle=\\w+ Position=385010,6672010,12.5 .*TextString=\"\\+12.50\" .*Layer=\"G01702X\"", dump);
             Assert.Matches("DBText Handle=\\w+ Position=385040,6672030,11.8 .*TextString=\"\\+11.80\" .*Layer=\"G01704X\"", dump);
             Assert.DoesNotContain("Layer=\"G01719X\"", dump);
+            Assert.DoesNotContain("Layer=\"G01705X\"", dump); // BD: P2/22, not of the chosen project
         }
 
         [Fact]

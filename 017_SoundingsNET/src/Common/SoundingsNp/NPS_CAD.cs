@@ -1179,7 +1179,7 @@ namespace Cyvovo.Beldalio.SolteVel
                         DataTable sss = general.getDataFromDb.SelectDataTable(getSrowss);
 
                         //parempi et turhia sis ku missaa muuta mukaan tietokannalla ku kaikiki eri sondeeraustyypeistä listoja
-                        if (sss != null)
+                        if (sss != null && sss.Rows.Count > 0)
                         {
                             soundingsRows.Add(valmy);
                         }
@@ -1199,7 +1199,7 @@ namespace Cyvovo.Beldalio.SolteVel
                             DataTable sssfs = general.getDataFromDb.SelectDataTable(getSrowsx);
 
                             //parempi et turhia sis ku missaa muuta mukaan tietokannalla ku kaikiki eri sondeeraustyypeistä listoja
-                            if (sssfs != null)
+                            if (sssfs != null && sssfs.Rows.Count > 0)
                             {
                                 soundingsRows.Add(valmy1);
                             }

@@ -120,6 +120,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 		{
 			this.CheckGeneral(new TransferFileChecker.DelegateDelegate(this.HasProperContextMain));
 			current = new StringBuilder(this.contextTemp.ToString());
+			fileLines = null; // lines added (-1 MS): a new check counts the checked text's own lines
 		}
 
 		public string GetCopy()
@@ -132,16 +133,21 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 			StringReader r = new StringReader(current.ToString());
 			StringWriter w = new StringWriter(new StringBuilder());
 			string line;
-			lineN = 0;
+			int n = 0;
+			List<int> kept = new List<int>();
 			while ((line = r.ReadLine()) != null)
 			{
-				lineN++;
+				lineN = FileLine(n++);
 				line = RemoveMultipleWhitespaces(line);
 				bool correct = d.Invoke(ref line);
 				if (correct)
+				{
 					w.WriteLine(line);
+					kept.Add(lineN.Value);
+				}
 			}
 			current = w.GetStringBuilder();
+			fileLines = kept;
 		}
 
 		public void CheckGeneral(TransferFileChecker.DelegateDelegate dd)
@@ -155,10 +161,10 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 		{
 			string line;
 			DelegateDelegate curDelegate = dd;
-			lineN = 0;
+			int n = 0;
 			while ((line = r.ReadLine()) != null)
 			{
-				lineN++;
+				lineN = FileLine(n++);
 				line = RemoveMultipleWhitespaces(line);
 				curDelegate = curDelegate.Invoke(line);
 			}

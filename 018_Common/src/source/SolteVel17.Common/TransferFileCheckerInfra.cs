@@ -17,6 +17,16 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 		/// </summary>
 		public static int? lineN;
 
+		/// <summary>
+		/// The line in the file of each line of the current text: the passes drop lines (null: none yet).
+		/// </summary>
+		private List<int> fileLines;
+
+		private int FileLine(int n)
+		{
+			return fileLines == null ? n + 1 : fileLines[n];
+		}
+
 		private InfraTransferMap infraMap;
 		private bool autoSecondaryId;
 		private int secondaryId = -1;
