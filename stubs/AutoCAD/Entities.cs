@@ -302,7 +302,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal override string DxfName => "TEXT";
         /// <summary>Left-based texts keep their position; aligned ones take it from the alignment point.</summary>
         public void AdjustAlignment(Database d) { if (HorizontalMode != TextHorizontalMode.TextLeft || VerticalMode != TextVerticalMode.TextBase) Position = AlignmentPoint; }
-        public override void TransformBy(Matrix3d m) { Position = Position.TransformBy(m); AlignmentPoint = AlignmentPoint.TransformBy(m); }
+        public override void TransformBy(Matrix3d m)
+        {
+            var d = new Vector3d(Math.Cos(Rotation), Math.Sin(Rotation), 0).TransformBy(m);
+            Position = Position.TransformBy(m); AlignmentPoint = AlignmentPoint.TransformBy(m);
+            Rotation = d.Convert2d().Angle; Height *= d.Length;
+        }
         public bool IsDefaultAlignment => HorizontalMode == TextHorizontalMode.TextLeft && VerticalMode == TextVerticalMode.TextBase;
     }
 

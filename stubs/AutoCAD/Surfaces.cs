@@ -11,7 +11,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Point3d Center { get; set; }
         public Vector3d Normal { get; set; } = new Vector3d(0, 0, 1);
         public double Radius { get; set; }
-        public override void TransformBy(Matrix3d m) { Center = Center.TransformBy(m); Normal = Normal.TransformBy(m).GetNormal(); }
+        public override void TransformBy(Matrix3d m) { Radius *= Vector3d.XAxis.TransformBy(m).Length; Center = Center.TransformBy(m); Normal = Normal.TransformBy(m).GetNormal(); }
     }
 
     public class Arc : Curve
@@ -25,7 +25,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         Point3d At(double a) => new Point3d(Center.X + Radius * Math.Cos(a), Center.Y + Radius * Math.Sin(a), Center.Z);
         public override Point3d StartPoint { get => At(StartAngle); set { } }
         public override Point3d EndPoint { get => At(EndAngle); set { } }
-        public override void TransformBy(Matrix3d m) => Center = Center.TransformBy(m);
+        public override void TransformBy(Matrix3d m)
+        {
+            var s = StartPoint.TransformBy(m); var e = EndPoint.TransformBy(m);
+            if (Vector3d.XAxis.TransformBy(m).CrossProduct(Vector3d.YAxis.TransformBy(m)).Z < 0) { var t = s; s = e; e = t; } // mirrored: the same arc runs the other way
+            Center = Center.TransformBy(m); Radius = Center.DistanceTo(s);
+            StartAngle = (s - Center).Convert2d().Angle; EndAngle = (e - Center).Convert2d().Angle;
+        }
         public double StartParam => StartAngle;
         public double EndParam => EndAngle > StartAngle ? EndAngle : EndAngle + 2 * Math.PI;
     }
