@@ -70,14 +70,14 @@ CREATE VIEW NPAPREGEDIT_V AS
     LEFT JOIN NPAPREGCLASS R ON R.REGCODE = S.KOODI
     LEFT JOIN NPAPREGCLASSES_V C ON C.SUBCLASSID = R.SUBCLASSID;
 
--- General-plan (yleiskaava) regulation libraries: PLANTYPE 1 = general plan, negative = deleted
+-- Regulation libraries: PLANTYPE 1 = general plan (yleiskaava), 2 = detailed plan (asemakaava), negative = deleted
 CREATE TABLE NPAPREGLIB (
     REGLIBID NUMERIC PRIMARY KEY,
     PLANTYPE NUMERIC NOT NULL,
     REGLIBDESC VARCHAR(120) NOT NULL
 );
 
-CREATE SEQUENCE REGLIBID_SEQ START WITH 2;
+CREATE SEQUENCE REGLIBID_SEQ START WITH 3;
 
 CREATE TABLE NPAPREGTYPES (
     REGTYPE NUMERIC PRIMARY KEY,
@@ -128,7 +128,7 @@ INSERT INTO NPAPREGTYPES VALUES (0, 'Selitysosuus'), (1, 'Selitysosuus ja numero
     (4, 'Selitysosuus ja symboli');
 INSERT INTO NPAPREGMAPTYPES VALUES (0, 0, 'Aluerajaus'), (1, 0, 'Numero'), (2, 0, 'Teksti'), (4, 0, 'Symboli');
 INSERT INTO NPAPREGLEGENDTYPES VALUES (0, 0, 'Väriruutu'), (1, 0, 'Numero'), (2, 0, 'Teksti'), (4, 0, 'Symboli');
-INSERT INTO NPAPREGLIB VALUES (1, 1, 'Yleiskaavamääräykset');
+INSERT INTO NPAPREGLIB VALUES (1, 2, 'Asemakaavamääräykset'), (2, 1, 'Yleiskaavamääräykset'); -- 1: the add-on's default library
 
 INSERT INTO VIDKASELI (KOODI, RIVINO, ARVO, RIVI, LANG, PASSIIVINEN) VALUES
     ('A_001', 1, 'AK', 'Asuinkerrostalojen korttelialue.', 'FIN', '0'),

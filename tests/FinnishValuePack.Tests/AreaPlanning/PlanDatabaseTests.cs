@@ -74,8 +74,8 @@ namespace FinnishValuePack.Tests.AreaPlanning
         static readonly string[] ObjectTables = { "NPAPBORDERP", "NPAPBOUNDARYP", "NPAPCROSSLINE", "NPAPDECOLINE", "NPAPDECOPG", "NPAPGLINEP",
             "NPAPHATCHP", "NPAPHATCHPG", "NPAPLINEP", "NPAPSYMBOLLINE", "NPAPSYMBOLP", "NPAPSYMBOLPG", "NPAPTEXTP", "NPAPUSAGEP" };
 
-        static string[] Publish(string ds) => ApDb.Script(new[] { "culture fi-FI", "registry DbConnectString " + ds, "open kaava.dwg" },
-            ApDb.Logon(User), new[] { "answer 140", "click buttonOk", "answer 100", "answer all" });
+        static string[] Publish(string ds, string objects = "all") => ApDb.Script(new[] { "culture fi-FI", "registry DbConnectString " + ds, "open kaava.dwg" },
+            ApDb.Logon(User), new[] { "answer 140", "click buttonOk", "answer 100", "answer " + objects });
 
         [Fact]
         public void APublishedPlanHasItsInfoAreaAndObjectsWithTheRegulationDescriptions()
@@ -107,6 +107,19 @@ namespace FinnishValuePack.Tests.AreaPlanning
                                  "A_310|12|90.000001|2.000000|POINT(200 300)" },
                 ApDb.Rows("AP_PUB", User, "SELECT REGCODE, ST_AsText(LINEGEOMETRY) FROM NPAPSYMBOLLINE UNION ALL SELECT REGCODE, ST_AsText(ST_CurveToLine(PGGEOMETRY)) FROM NPAPSYMBOLPG " +
                     "UNION ALL SELECT REGCODE, SYMBOLTEXT || '|' || SYMBOLANGLE || '|' || SYMBOLSCALE || '|' || ST_AsText(SYMBOLPT) FROM NPAPSYMBOLP"));
+        }
+
+        [Fact]
+        public void AScaledRotatedSymbolComesApartAtItsDrawnSizeAndAngle()
+        {
+            ApDb.Create("AP_SYMSCALE", User);
+            var run = ApDb.Folder("kaava.dwg", "BlockTableRecord Name=\"merkki\"\n  Circle Handle=200 Center=0,0,0 Radius=3 Layer=\"0\"\n" +
+                "  Arc Handle=201 Center=0,0,0 Radius=3 StartAngle=0 EndAngle=1.5707963267948966 Layer=\"0\"\n  Line Handle=202 StartPoint=0,0,0 EndPoint=3,0,0 Layer=\"0\"\n" +
+                "BlockTableRecord Name=\"*Model_Space\"\n  BlockReference Handle=203 Position=100,320,0 Rotation=0.25 ScaleFactors=1.5,1.5,1.5 Layer=\"K01301T__A_300\" Block=\"merkki\"\n")
+                .Run(ApDb.Script(Publish("AP_SYMSCALE", "203"), new[] { "command MILEREXApPublishPlan" }));
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Equal(new[] { "CIRCULARSTRING(104.36 321.113,102.296 323.87,98.887 324.36)", "CIRCULARSTRING(95.5 320,100 324.5,104.5 320,100 315.5,95.5 320)",
+                                 "LINESTRING(100 320,104.36 321.113)" }, ApDb.Rows("AP_SYMSCALE", User, "SELECT ST_AsText(LINEGEOMETRY, 3) FROM NPAPSYMBOLLINE ORDER BY 1"));
         }
 
         [Fact]
@@ -211,13 +224,14 @@ namespace FinnishValuePack.Tests.AreaPlanning
         public void ASavedDesignKeepsItsPlanInfoAsIndicesAndItsGuideLineWithTheNearestText()
         {
             ApDb.Create("AP_DESIGN", User, File.ReadAllText(Path.Combine(ApDb.DataDir, "maaraykset.sql")) +
-                "INSERT INTO NPAPREGSETTINGS VALUES (2, 'A_170', '1102', 4, 2.5, 0, 0, 0, 'z', '0', '0');" +
-                "INSERT INTO NPAPREGDESC VALUES (2, 'A_170', 'FIN', 1, 'Maanalaista johtoa varten varattu alueen osa.');");
+                "INSERT INTO NPAPREGSETTINGS VALUES (1, 'A_170', '1102', 4, 2.5, 0, 0, 0, 'z', '0', '0');" +
+                "INSERT INTO NPAPREGDESC VALUES (1, 'A_170', 'FIN', 1, 'Maanalaista johtoa varten varattu alueen osa.');");
             var run = ApDb.Folder("kaava.dwg").Run(ApDb.Script(new[] { "culture fi-FI", "registry DbConnectString AP_DESIGN", "open kaava.dwg" },
-                ApDb.Logon(User), new[] { "field comboKirjasto Asemakaavamääräykset", "click buttonOk", "command MILEREXApGetRegulationsToTreemenu",
-                    "click buttonOk", "click buttonOk", "command MILEREXApSavePlanDesign" }));
+                ApDb.Logon(User), new[] { "click buttonOk", "command MILEREXApSavePlanDesign" })); // a fresh session: the default library 1
             Assert.True(run.ExitCode == 0, run.Output);
             Assert.Contains("Suunnitelma talletettu.", run.Output);
+            Assert.Contains("\nAsemakaavamääräykset ", File.ReadAllText(Path.Combine(run.Dir, ".config", "Brimeto", "Beldalio", "21.00", "menus", "milerex_ap_regulations.mn6"),
+                Encoding.GetEncoding(1252))); // the menu fetched anew
             Assert.Equal(new[] { "9100001|fi-FI|2024-01-15|1|0|0" },
                 ApDb.Rows("AP_DESIGN", User, "SELECT PLANID, PLANLANG, to_char(PLANPROPOSED, 'YYYY-MM-DD'), PLANPHASEID, PLANTYPEID, REGCOLLECTIONID FROM NPAPPLAN"));
             // the guide line takes the text of its regulation nearest to it; the regulation line of the same code is left out

@@ -74,8 +74,8 @@ namespace FinnishValuePack.Tests.AreaPlanning
                     "command MILEREXApShowRegulationList", "control tvMain Määräykset\\(150 e=X) Tehokkuusluku eli kerrosalan suhde tontin pinta-alaan." }));
             Assert.True(run.ExitCode == 0, run.Output);
             Assert.EndsWith("Komento: (MILEREXApGetRegulationSettings \"A_150\" \"K01201\" 2 2.5 \"e=%s\" 0 0 1 \"e=%s\" 1) MILEREXApDrawRegulation\nnil\n", run.Output);
-            Sql("APLIST", "INSERT INTO NPAPREGSETTINGS VALUES (2, 'A_160', '1201', 2, 2.5, 0, 0, 1, 'k=%s', '0', '0');" +
-                          "INSERT INTO NPAPREGDESC VALUES (2, 'A_160', 'FIN', 1, 'Kerrosluku.');");
+            Sql("APLIST", "INSERT INTO NPAPREGSETTINGS VALUES (1, 'A_160', '1201', 2, 2.5, 0, 0, 1, 'k=%s', '0', '0');" +
+                          "INSERT INTO NPAPREGDESC VALUES (1, 'A_160', 'FIN', 1, 'Kerrosluku.');");
             run.Run(Script(new[] { "command MILEREXApShowRegulationList", "control tvMain Määräykset\\(160 k=X) Kerrosluku." },
                 Logon, new[] { "field comboKirjasto Asemakaavamääräykset", "click buttonOk",
                     "control bnUpdateMenu click", "control tvMain Määräykset\\(160 k=X) Kerrosluku." }));

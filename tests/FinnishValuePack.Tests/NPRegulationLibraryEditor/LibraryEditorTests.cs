@@ -109,9 +109,9 @@ namespace FinnishValuePack.Tests.NPRegulationLibraryEditor
 
         private static void AddLibrary()
         {
-            Run("INSERT INTO NPAPREGLIB VALUES (2, 1, 'Kunnan yleiskaava')");
-            Run("INSERT INTO NPAPREGSETTINGS VALUES (2, 'Y_501', '1501', 1, 2.5, 0, 1, 1, '%s', '0', '0')");
-            Run("INSERT INTO NPAPREGDESC VALUES (2, 'Y_501', 'FIN', 1, 'Kunnan oma määräys.')");
+            Run("INSERT INTO NPAPREGLIB VALUES (3, 1, 'Kunnan yleiskaava')");
+            Run("INSERT INTO NPAPREGSETTINGS VALUES (3, 'Y_501', '1501', 1, 2.5, 0, 1, 1, '%s', '0', '0')");
+            Run("INSERT INTO NPAPREGDESC VALUES (3, 'Y_501', 'FIN', 1, 'Kunnan oma määräys.')");
         }
 
         [Fact]
@@ -234,9 +234,9 @@ namespace FinnishValuePack.Tests.NPRegulationLibraryEditor
             dialogs.NewLibraryNames.Enqueue("Kunnan yleiskaava");
             Click("menuItemLibraryCreateNew");
             Assert.Contains("Antamasi nimi sisältää erikoismerkkejä, jotka eivät ole sallittuja.", dialogs.Messages);
-            Assert.Equal(new[] { "1|1|Yleiskaavamääräykset", "2|1|Kunnan yleiskaava" },
+            Assert.Equal(new[] { "1|2|Asemakaavamääräykset", "2|1|Yleiskaavamääräykset", "3|1|Kunnan yleiskaava" },
                 Rows("SELECT REGLIBID, PLANTYPE, REGLIBDESC FROM NPAPREGLIB ORDER BY 1"));
-            Assert.Equal(2, Get<LibraryDatabase>("db").Library.Id);
+            Assert.Equal(3, Get<LibraryDatabase>("db").Library.Id);
         }
 
         [Fact]
@@ -260,7 +260,7 @@ namespace FinnishValuePack.Tests.NPRegulationLibraryEditor
             dialogs.Library = "Kunnan yleiskaava";
             Click("menuItemLibraryDelete");
             Assert.Equal("Kirjasto on poistettu.", dialogs.Messages.Last());
-            Assert.Equal(new[] { "1|1", "2|-1" }, Rows("SELECT REGLIBID, PLANTYPE FROM NPAPREGLIB ORDER BY 1"));
+            Assert.Equal(new[] { "1|2", "2|1", "3|-1" }, Rows("SELECT REGLIBID, PLANTYPE FROM NPAPREGLIB ORDER BY 1"));
         }
 
         [Fact]
@@ -277,7 +277,7 @@ namespace FinnishValuePack.Tests.NPRegulationLibraryEditor
             Assert.Equal(12, xml.Elements("NPAPREGDESC").Count());
             XElement y401 = xml.Elements("NPAPREGSETTINGS").Single(e => (string)e.Element("REGCODE") == "Y_401");
             Assert.Equal(new[] { "0", "0" }, new[] { (string)y401.Element("REGMAPTYPE"), (string)y401.Element("REGLEGENDTYPE") });
-            Assert.Equal("1|Yleiskaavamääräykset|20.05",
+            Assert.Equal("2|Yleiskaavamääräykset|20.05",
                 string.Join("|", new[] { "REBLIBID", "REGLIBDESC", "VER" }.Select(n => (string)xml.Element("EXPORTINFO").Element(n))));
         }
 
@@ -295,8 +295,8 @@ namespace FinnishValuePack.Tests.NPRegulationLibraryEditor
             if (RunElsewhere()) return;
             Start();
             Import("menuItemToolsTransImportAll");
-            Assert.Equal(new[] { "Y_001|0", "Y_402|4" }, Rows("SELECT REGCODE, REGTYPE FROM NPAPREGSETTINGS WHERE REGLIBID = 1 ORDER BY 1"));
-            Assert.Equal(4, Rows("SELECT REGCODE FROM NPAPREGDESC WHERE REGLIBID = 1").Count);
+            Assert.Equal(new[] { "Y_001|0", "Y_402|4" }, Rows("SELECT REGCODE, REGTYPE FROM NPAPREGSETTINGS WHERE REGLIBID = 2 ORDER BY 1"));
+            Assert.Equal(4, Rows("SELECT REGCODE FROM NPAPREGDESC WHERE REGLIBID = 2").Count);
             Assert.Equal(new[] { "Y_001", "Y_402" }, form.Regus.Select(r => r.Koodi));
             Assert.Contains("<REGCODE>Y_201</REGCODE>", File.ReadAllText(Directory.GetFiles(dir, "*-NpAp-YK-backup.xml").Single()));
         }
@@ -315,7 +315,7 @@ namespace FinnishValuePack.Tests.NPRegulationLibraryEditor
             Import("menuIteToolsTransImportNewAndChanged");
             Assert.Equal(new[] { "Asuntoalue, muutettu." }, Rows("SELECT REGDESCROW FROM NPAPREGDESC WHERE REGCODE = 'Y_001' AND REGDESCLANG = 'FIN'"));
             Assert.Contains("Muuttuneita määräyksiä: 1 kpl.", File.ReadAllText(Path.Combine(dir, "tuonti.txt")));
-            Assert.Equal(5, Rows("SELECT REGCODE FROM NPAPREGSETTINGS WHERE REGLIBID = 1 AND REGCODE <> 'Y_402'").Count);
+            Assert.Equal(5, Rows("SELECT REGCODE FROM NPAPREGSETTINGS WHERE REGLIBID = 2 AND REGCODE <> 'Y_402'").Count);
         }
 
         [Fact]
