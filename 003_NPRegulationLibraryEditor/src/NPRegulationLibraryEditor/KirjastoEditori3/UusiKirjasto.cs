@@ -191,7 +191,7 @@ namespace NPRegulationLibraryEditor
 
         private decimal GetNewLibrary()
         {
-            string sql2 = "SELECT REGLIBID FROM NPAPREGLIB WHERE REGLIBDESC = :nimi";
+            string sql2 = "SELECT REGLIBID FROM NPAPREGLIB WHERE REGLIBDESC = :nimi AND PLANTYPE > 0";
             OracleCommand select = new OracleCommand(sql2, oConnection);
             select.Parameters.Add(new OracleParameter("nimi", uusikirjasto));
             OracleDataReader reader;
