@@ -1373,7 +1373,7 @@ namespace NPRegulationLibraryEditor
 
         private void cmbEditMaaraystyypit_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if ((this.tvRegulations.SelectedNode.Parent != null) && (this.tvRegulations.SelectedNode.Parent.Parent != null))
+            if ((this.tvRegulations.SelectedNode != null) && (this.tvRegulations.SelectedNode.Parent != null) && (this.tvRegulations.SelectedNode.Parent.Parent != null))
             {
                 Regulation reg = (Regulation)this.tvRegulations.SelectedNode.Tag;
                 if (reg.koodi.Substring(2) != txtEditKoodi.Text)
@@ -2162,6 +2162,10 @@ namespace NPRegulationLibraryEditor
         private void toolStrippiItemDelete_Click(object sender, EventArgs e)
         {
             bool m;
+            if ((this.tvRegulations.SelectedNode == null) || !(this.tvRegulations.SelectedNode.Tag is Regulation))
+            {
+                return;
+            }
             // jos määräyskoodin perään tulee $ niin poistetaan $ ja sen jälkeiset merkit
             if (selreg.koodi.IndexOf('$') >= 0)
             {
