@@ -481,8 +481,8 @@ namespace AreaPlanningCommands
         [CommandMethod("VNNPAPTEST")]
         public void Test()
         {
-            regDb.userName = "test.user@example.com";
-            regDb.passWord = "<password>";
+            regDb.userName = "";
+            regDb.passWord = "";
             regDb.databaseName = "https://regulations.example";
 
             bool isOk = regDb.Logon(true);
