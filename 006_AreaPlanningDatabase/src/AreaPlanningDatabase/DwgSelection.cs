@@ -61,7 +61,9 @@ namespace AreaPlanningDatabase
             {
                 if (fromIndex >= maxForSingle - 1)
                 {
-                    newLine.AddVertexAt(fromIndex , line.GetPoint2dAt(vi),  0.0,  0.0,  0.0);
+                    newLine.AddVertexAt(fromIndex , line.GetPoint2dAt(vi),  (vi == numberOfVertices - 1 && line.Closed) ? line.GetBulgeAt(vi) : 0.0,  0.0,  0.0);
+                    if (vi == numberOfVertices - 1 && line.Closed)
+                        newLine.AddVertexAt(fromIndex + 1, line.GetPoint2dAt(0), 0.0, 0.0, 0.0);
                     newLine.SetDatabaseDefaults();
                     newLine.Layer = layer;
                     try
@@ -740,14 +742,14 @@ namespace AreaPlanningDatabase
                                 {
                                     if(ent.Layer.Length > 11 && ent.Layer.Substring(9, 3) == "BPR")
                                         selectedDecoLines.Add(splitId);
-                                    else if(ent.Layer.Substring(9, 2) == "BP")
+                                    else if(ent.Layer.Length > 10 && ent.Layer.Substring(9, 2) == "BP")
                                         selectedBoundaries.Add(splitId);
                                     else 
-                                        if (ent.Layer.Substring(9, 2) == "BL")
+                                        if (ent.Layer.Length > 10 && ent.Layer.Substring(9, 2) == "BL")
                                         selectedBorders.Add(splitId);
                                     else if (ent.Layer.Substring(7, 2) == "GL")
                                         selectedGuideLines.Add(splitId);
-                                    else if (ent.Layer.Substring(9, 2) == "BD")
+                                    else if (ent.Layer.Length > 10 && ent.Layer.Substring(9, 2) == "BD")
                                         selectedDecoLines.Add(splitId);
                                     else
                                         selectedLines.Add(splitId);
