@@ -555,8 +555,9 @@ namespace AreaPlanningDatabase
             Point2d p1 = new Point2d(solid.GetPointAt(0).X, solid.GetPointAt(0).Y);
             Point2d p2 = new Point2d(solid.GetPointAt(1).X, solid.GetPointAt(1).Y);
             Point2d p3 = new Point2d(solid.GetPointAt(2).X, solid.GetPointAt(2).Y);
+            Point2d p4 = new Point2d(solid.GetPointAt(3).X, solid.GetPointAt(3).Y);
 
-            string sdoOrdinateArray = PointToString(p1) + "," + PointToString(p2) + "," + PointToString(p3) + "," + PointToString(p1);
+            string sdoOrdinateArray = PointToString(p1) + "," + PointToString(p2) + "," + (p4 != p3 ? PointToString(p4) + "," : "") + PointToString(p3) + "," + PointToString(p1);
 
             return "MDSYS.SDO_GEOMETRY(2003," + srId + ",NULL,MDSYS.SDO_ELEM_INFO_ARRAY(1,1003,1),MDSYS.SDO_ORDINATE_ARRAY(" + sdoOrdinateArray + "))";
         }
@@ -580,7 +581,7 @@ namespace AreaPlanningDatabase
             for (int j = 0; j < hatch.NumberOfLoops; j++)
             {
                 HatchLoop loop = hatch.GetLoopAt(j);
-                if (loop.LoopType == HatchLoopTypes.Polyline)
+                if ((loop.LoopType & HatchLoopTypes.Polyline) != 0)
                 {
                     Polyline p = new Polyline();
 
@@ -597,7 +598,7 @@ namespace AreaPlanningDatabase
 
                     break;
                 }
-                else if (loop.LoopType == HatchLoopTypes.Default || loop.LoopType == HatchLoopTypes.External || loop.LoopType == HatchLoopTypes.Outermost)
+                else if (loop.LoopType == HatchLoopTypes.Default || (loop.LoopType & (HatchLoopTypes.External | HatchLoopTypes.Outermost)) != 0)
                 {
                     foreach (Curve2d curve in loop.Curves)
                     {
