@@ -57,7 +57,11 @@ namespace AreaPlanningDatabase
             FileInfo fi = new FileInfo(Application.DocumentManager.MdiActiveDocument.Name);
             batchId = fi.Name;
 
-            ReadLayerMappings();
+            if (!ReadLayerMappings())
+            {
+                mapObjects.DeleteTemporaryObjects();
+                return false;
+            }
             GetMapTableNames();
 
             cmd = oConnection.CreateCommand();
@@ -69,6 +73,8 @@ namespace AreaPlanningDatabase
             if (srid == "")
             {
                 MessageBox.Show("Tietokannan koordinaatistoa ei saatu selville", "Karttojen talletus");
+                myTrans.Rollback();
+                myTrans.Dispose();
                 return false;
             }
             sql.SrId = srid;
@@ -164,7 +170,7 @@ namespace AreaPlanningDatabase
             // Poista rivit karttatauluista jotka eivät enää ole tarpeen
             foreach (string mapTable in publishMapDataTables)
             {
-                if (!deletedTables.Contains(mapTable))
+                if (commitsucceeded && !deletedTables.Contains(mapTable))
                 {
                     int existingRowCount = existingRowCounts[mapTable];
                     int insertedRowCount;
