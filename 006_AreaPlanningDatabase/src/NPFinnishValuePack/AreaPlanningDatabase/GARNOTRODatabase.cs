@@ -166,7 +166,7 @@ namespace AreaPlanningDatabase
     SortedList<string, int> l = new SortedList<string, int>();
       var stream = ProcessRequest("Libraries", requestContent);
       
-      var libraries = (Library[])new DataContractJsonSerializer(typeof(Library[])).ReadObject(stream);
+      var libraries = stream == null ? null : (Library[])new DataContractJsonSerializer(typeof(Library[])).ReadObject(stream);
       if (libraries != null)
       {
         foreach (var library in libraries)
@@ -201,7 +201,8 @@ namespace AreaPlanningDatabase
 
 				var readRegulationsTask = ProcessRequestAsync("Regulations", requestContent);
 
-				regs = (RegulationItem[])new DataContractJsonSerializer(typeof(RegulationItem[])).ReadObject(await readRegulationsTask);
+				var regulationsStream = await readRegulationsTask;
+				regs = regulationsStream == null ? null : (RegulationItem[])new DataContractJsonSerializer(typeof(RegulationItem[])).ReadObject(regulationsStream);
 
 				await codeMappingsReadTask;
 			}
@@ -211,7 +212,7 @@ namespace AreaPlanningDatabase
 				throw;
 			}
 
-			return regs.OrderBy(x => x.Code).ToArray();
+			return regs?.OrderBy(x => x.Code).ToArray();
 		}
 
 		public async Task ReadCodeMappingsAsync()
