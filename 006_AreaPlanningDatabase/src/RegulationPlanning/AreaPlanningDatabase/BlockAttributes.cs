@@ -297,16 +297,16 @@ namespace AreaPlanningDatabase
         public bool CheckValidityForDB()
         {
             Editor ed = AcAp.DocumentManager.MdiActiveDocument.Editor;
-            if (attributes["kaavatunnus"] == "") { ed.WriteMessage("\nKaavatunnus pakollinen."); return false; }
-            if (attributes["versio"] == "") { ed.WriteMessage("\nVersio pakollinen."); return false; }
-            if (attributes["kaavanimi1"] == "") { ed.WriteMessage("\nKaavan nimi pakollinen."); return false; }
-            if (attributes["kaavanlaatija"] == "") { ed.WriteMessage("\nKaavan laatija pakollinen."); return false; }
-            if (attributes["kaavatyyppi"] == "-1") { ed.WriteMessage("\nKaavatyyppi pakollinen."); return false; }
-            if (attributes["kaavanvaihe"] == "-1") { ed.WriteMessage("\nKaavan vaihe pakollinen."); return false; }
-            if (attributes["kaavamaarayskirjasto"] == "-1") { ed.WriteMessage("\nKaavamääräyskirjasto pakollinen."); return false; }
+            if (GetValue("kaavatunnus") == "") { ed.WriteMessage("\nKaavatunnus pakollinen."); return false; }
+            if (GetValue("versio") == "") { ed.WriteMessage("\nVersio pakollinen."); return false; }
+            if (GetValue("kaavanimi1") == "") { ed.WriteMessage("\nKaavan nimi pakollinen."); return false; }
+            if (GetValue("kaavanlaatija") == "") { ed.WriteMessage("\nKaavan laatija pakollinen."); return false; }
+            if (!attributes.ContainsKey("kaavatyyppi") || attributes["kaavatyyppi"] == "-1") { ed.WriteMessage("\nKaavatyyppi pakollinen."); return false; }
+            if (!attributes.ContainsKey("kaavanvaihe") || attributes["kaavanvaihe"] == "-1") { ed.WriteMessage("\nKaavan vaihe pakollinen."); return false; }
+            if (!attributes.ContainsKey("kaavamaarayskirjasto") || attributes["kaavamaarayskirjasto"] == "-1") { ed.WriteMessage("\nKaavamääräyskirjasto pakollinen."); return false; }
             Int32 kuntaId = 0;
-            if (!Int32.TryParse(attributes["kuntakoodi"], out kuntaId) || kuntaId > 999) { ed.WriteMessage("\nKuntanumero ei kelpaa."); return false; }
-            if (attributes["kieli1"] == "-1") { ed.WriteMessage("\nEnsisijainen kieli pakollinen."); return false; }
+            if (!Int32.TryParse(GetValue("kuntakoodi"), out kuntaId) || kuntaId > 999) { ed.WriteMessage("\nKuntanumero ei kelpaa."); return false; }
+            if (!attributes.ContainsKey("kieli1") || attributes["kieli1"] == "-1") { ed.WriteMessage("\nEnsisijainen kieli pakollinen."); return false; }
             return true;
         }
     }
