@@ -337,14 +337,15 @@ namespace AreaPlanningKuntaGml
 
                 Point2d curPoint = pline.GetPoint2dAt(0);
                 double curBulge = pline.GetBulgeAt(0);
-                for (int b = 1; b < pline.NumberOfVertices; b++)
+                for (int b = 1; b < pline.NumberOfVertices + (pline.Closed ? 1 : 0); b++)
                 {
-                    Point2d nextPoint = pline.GetPoint2dAt(b);
+                    Point2d nextPoint = pline.GetPoint2dAt(b % pline.NumberOfVertices);
                     if (IsArc(curBulge)) // Arc or line
                     {
                         // Get arc midpoint, can't give direct use of bulge
                         double dist1 = pline.GetDistAtPoint(new Point3d(curPoint.X, curPoint.Y, 0));
-                        double dist2 = pline.GetDistAtPoint(new Point3d(nextPoint.X, nextPoint.Y, 0));
+                        // the closing arc ends at distance 0: its end is dist1 + its length (chord and bulge)
+                        double dist2 = b == pline.NumberOfVertices ? dist1 + curPoint.GetDistanceTo(nextPoint) * 2 * Math.Atan(curBulge) / Math.Sin(2 * Math.Atan(curBulge)) : pline.GetDistAtPoint(new Point3d(nextPoint.X, nextPoint.Y, 0));
                         Point3d mid = pline.GetPointAtDist((dist1 + dist2) / 2);
                         AddArc(segElem, curPoint, new Point2d(mid.X, mid.Y), nextPoint);
                     }
@@ -353,7 +354,7 @@ namespace AreaPlanningKuntaGml
                         AddLineString(segElem, curPoint, nextPoint, true);
                     }
                     curPoint = nextPoint;
-                    curBulge = pline.GetBulgeAt(b);
+                    curBulge = pline.GetBulgeAt(b % pline.NumberOfVertices);
                 }
                 return curveElem;
             }
