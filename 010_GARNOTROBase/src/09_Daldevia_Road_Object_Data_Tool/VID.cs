@@ -732,7 +732,7 @@ namespace GARNOTRO.Base
 
 		private TypedValue GetTypedValue(object value, TypeCode tc, string typeString, bool nullConv, bool numConv)
 		{
-			if(tc == (TypeCode)RTNIL)
+			if(value == null || Convert.IsDBNull(value) || (value is INullable && ((INullable)value).IsNull))
 			{
 				if(nullConv)
 					return new TypedValue(RTSTR, "");
@@ -829,7 +829,7 @@ namespace GARNOTRO.Base
 		{
 			if(pattern == string.Empty)
 				return false;
-			Regex re = new Regex("^" + pattern);
+			Regex re = new Regex("^" + Regex.Escape(pattern).Replace("\\*", ".*").Replace("\\?", ".").Replace("\\#", "[0-9]").Replace("@", "[A-Za-z]"));
 			return  re.IsMatch(str);
 		}
 
@@ -1444,7 +1444,7 @@ namespace GARNOTRO.Base
 				int n = numberOfVertices;
 				for(int i=numberOfVertices - 2;i >= 0;i--)
 				{
-					pline.AddVertexAt(n, points[i], 0.0, startwidth, endwidth);
+					pline.AddVertexAt(n, points[i], i == 0 ? -bulges[numberOfVertices - 1] : 0.0, startwidth, endwidth);
 					pline.SetBulgeAt(n-1, -bulges[i]);
 					n++;
 				}
@@ -1545,6 +1545,10 @@ namespace GARNOTRO.Base
 			else
 				return new TypedValue(RTNIL);
 
+			Transaction glTr = null;
+			AcadGeom.Point3dCollection pnts = new AcadGeom.Point3dCollection();
+			try
+			{
 			if(pp)
 			{
 				AcadGeom.Point3d test1 = new AcadGeom.Point3d(p1.X, p1.Y, 0.0);
@@ -1554,7 +1558,8 @@ namespace GARNOTRO.Base
 				id2 = (ObjectId)tmpTv3.Value;
 				Database cddb = id2.Database;
 				TransactionManager ctm = cddb.TransactionManager;
-				using(Transaction ctr = ctm.StartTransaction())
+				Transaction ctr = ctm.StartTransaction();
+				glTr = ctr;
 				{
 					ent2 = (Entity)ctr.GetObject(id2, OpenMode.ForRead);
 					if(ent2.GetType().Name == "Line")
@@ -1568,7 +1573,8 @@ namespace GARNOTRO.Base
 				Database db = id2.Database;
 				TransactionManager tm = db.TransactionManager;
 
-				using(Transaction tr = tm.StartTransaction())
+				Transaction tr = tm.StartTransaction();
+				glTr = tr;
 				{
 				   ent1 = (Entity)tr.GetObject(id1, OpenMode.ForRead);
 				   ent2 = (Entity)tr.GetObject(id2, OpenMode.ForRead);
@@ -1579,7 +1585,6 @@ namespace GARNOTRO.Base
 				}
 			}
 			AcadGeom.Plane plane = new AcadGeom.Plane(new AcadGeom.Point3d(0.0, 0.0, 0.0), new AcadGeom.Vector3d(0.0, 0.0, 1.0));
-			AcadGeom.Point3dCollection pnts = new AcadGeom.Point3dCollection();
 			if((triMode & 32) == 32) //through pl
 			{
 				if((triMode & 1) == 0 && (eka || toka))
@@ -1607,6 +1612,12 @@ namespace GARNOTRO.Base
 				}
 				else
 					IntersectWith(ent1, ent2, Intersect.OnBothOperands, pnts);
+			}
+			}
+			finally
+			{
+				if(glTr != null)
+					glTr.Dispose();
 			}
 			if(pnts.Count < 1)
 				return new TypedValue(RTNIL);
