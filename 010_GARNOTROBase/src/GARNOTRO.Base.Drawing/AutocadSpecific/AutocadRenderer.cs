@@ -63,9 +63,12 @@ namespace GARNOTRO.Base.Drawing.AutocadSpecific
                         ((Ac.DBText)e).AdjustAlignment(db);
                     string pattern = rs.FillMode == RenderSettings.FillModeType.GARNOTRO_FILLMODE_SOLID ? "SOLID"
                         : rs.FillMode == RenderSettings.FillModeType.GARNOTRO_FILLMODE_PERCENTAGE ? "DOTS" : null;
-                    if (pattern != null && e is Ac.Curve && ((Ac.Curve)e).Closed)
+                    if (pattern != null && e is Ac.Curve && ((Ac.Curve)e).Closed && ((Ac.Curve)e).IsPlanar)
                     {
+                        AcGe.Plane plane = ((Ac.Curve)e).GetPlane();
                         Ac.Hatch hatch = new Ac.Hatch();
+                        hatch.Normal = plane.Normal;
+                        hatch.Elevation = plane.PointOnPlane.GetAsVector().DotProduct(plane.Normal);
                         id.HatchId = new AutocadObjectId(Append(tr, db, space, hatch, rs));
                         hatch.SetHatchPattern(Ac.HatchPatternType.PreDefined, pattern);
                         hatch.PatternScale = rs.HatchScale;
