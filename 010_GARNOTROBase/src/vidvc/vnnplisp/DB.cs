@@ -797,10 +797,10 @@ namespace GARNOTRO.Base {
                     }
                 }
                 if (ot != null) {
-                    ot.Commit();
+                    if (ds != null) ot.Commit(); else ot.Rollback();
                 }
                 if (sqlTx != null) {
-                    sqlTx.Commit();
+                    if (ds != null) sqlTx.Commit(); else sqlTx.Rollback();
                 }
             }
             catch (ConstraintException ce) {
@@ -858,16 +858,19 @@ namespace GARNOTRO.Base {
          */
         private static string replaceSharp(string str, string[] v) {
             string fStr = str;
-            int i = str.IndexOf('#');
-            if (i > -1 && i < str.Length - 1) {
-                char ct = str[i + 1];
+            int i = fStr.IndexOf('#');
+            while (i > -1 && i < fStr.Length - 1) {
+                char ct = fStr[i + 1];
                 int ict = 0;
                 if (ct >= '1' && ct <= '9') {
                     ict = int.Parse(ct.ToString());
                 }
                 if (ict > 0) {
-                    string issharp = str.Substring(i, 2);
-                    fStr = str.Replace(issharp, v[ict]);
+                    fStr = fStr.Substring(0, i) + v[ict] + fStr.Substring(i + 2);
+                    i = fStr.IndexOf('#', i + v[ict].Length);
+                }
+                else {
+                    i = fStr.IndexOf('#', i + 1);
                 }
             }
             return fStr;
