@@ -42,7 +42,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
         /// <returns>Palauttaa 'TRUE' mik‰li luvut ovat yht‰ suuret.</returns>
         public static bool Eq(double val1, double val2)
         {
-            if (Math.Abs(val1 - val2) <= Double.Epsilon)
+            if (Math.Abs(val1 - val2) <= Math.Max(Double.Epsilon, Math.Max(Math.Abs(val1), Math.Abs(val2)) * 1E-12))
             {
                 return true;
             }
