@@ -49,7 +49,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 
         public void CheckLastErrorLine(string line)
         {
-            if (droppedLines[droppedLines.Count - 1].Line != TransferFileChecker.RemoveMultipleWhitespaces(line))
+            if (droppedLines.Count == 0 || droppedLines[droppedLines.Count - 1].Line != TransferFileChecker.RemoveMultipleWhitespaces(line))
             {
                 AddLine(line, "Virheellinen rivi poistettiin tuntemattomasta syystä", "Virhe");
 
