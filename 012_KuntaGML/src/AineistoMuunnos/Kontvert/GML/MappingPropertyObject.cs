@@ -62,9 +62,9 @@ namespace Cyvovo.Beldalio.KuntaGml
                     try
                     {
                         double val2 = Convert.ToDouble(val.Replace(",", nfi.NumberDecimalSeparator), nfi);
-                        if (Math.Abs(val2 - defValueDouble) < 0.00001) return true;
-                        if (minValue <= val2 && maxValue > val2) return true;
-                        if (Math.Abs(val2-minValue) < 0.00001) return true;
+                        if (hasDefValueDouble && Math.Abs(val2 - defValueDouble) < 0.00001) return true;
+                        if (hasMinMax && minValue <= val2 && maxValue > val2) return true;
+                        if (hasMinMax && Math.Abs(val2-minValue) < 0.00001) return true;
                     }
                     catch
                     {
@@ -89,8 +89,8 @@ namespace Cyvovo.Beldalio.KuntaGml
                     {
                         try
                         {
-                            minValue = Convert.ToDouble(attributes["minvalue"]);
-                            maxValue = Convert.ToDouble(attributes["maxvalue"]);
+                            minValue = Convert.ToDouble(attributes["minvalue"].Replace(",", nfi.NumberDecimalSeparator), nfi);
+                            maxValue = Convert.ToDouble(attributes["maxvalue"].Replace(",", nfi.NumberDecimalSeparator), nfi);
                             hasMinMax = true;
                         }
                         catch
@@ -102,7 +102,7 @@ namespace Cyvovo.Beldalio.KuntaGml
                     {
                         try
                         {
-                            defValueDouble = Convert.ToDouble(attributes["value"]);
+                            defValueDouble = Convert.ToDouble(attributes["value"].Replace(",", nfi.NumberDecimalSeparator), nfi);
                             hasDefValueDouble = true;
                         }
                         catch {
