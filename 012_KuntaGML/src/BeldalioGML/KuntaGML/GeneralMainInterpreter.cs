@@ -719,7 +719,7 @@ namespace Cyvovo.Beldalio.KuntaGml
                     return true;
                 case "maplinkasid":
                     if (att.InnerText == "no")
-                        rmo.MapIdAsLink = ReverseMappingObject.MapIdAsLinkState.No;
+                        rmo.MapLinkAsId = ReverseMappingObject.MapLinkAsIdState.No;
                     if (att.InnerText == "yes")
                         rmo.MapLinkAsId = ReverseMappingObject.MapLinkAsIdState.Yes;
                     return true;
@@ -791,7 +791,7 @@ namespace Cyvovo.Beldalio.KuntaGml
 
                 case "maplinkasid":
                     if (att.InnerText == "no")
-                        rmo.MapIdAsLink = ReverseMappingObject.MapIdAsLinkState.No;
+                        rmo.MapLinkAsId = ReverseMappingObject.MapLinkAsIdState.No;
                     if (att.InnerText == "yes")
                         rmo.MapLinkAsId = ReverseMappingObject.MapLinkAsIdState.Yes;
                     return true;
@@ -823,7 +823,7 @@ namespace Cyvovo.Beldalio.KuntaGml
 
                 case "maplinkasid":
                     if (att.InnerText == "no" || att.InnerText == "false")
-                        rmo.MapIdAsLink = ReverseMappingObject.MapIdAsLinkState.No;
+                        rmo.MapLinkAsId = ReverseMappingObject.MapLinkAsIdState.No;
                     if (att.InnerText == "yes" || att.InnerText == "true")
                         rmo.MapLinkAsId = ReverseMappingObject.MapLinkAsIdState.Yes;
                     return true;
