@@ -148,8 +148,9 @@ namespace Cyvovo.Beldalio.KuntaGml
 						{
 							foreach (string s in rmo.ReverseLayers)
 							{
-								rmo.ReverseLayer = s;
-								AddTranslation(reverseMap, s, new ReverseMappingObject(rmo));
+								ReverseMappingObject reverseRmo = new ReverseMappingObject(rmo);
+								reverseRmo.ReverseLayer = s;
+								AddTranslation(reverseMap, s, reverseRmo);
 							}
 						}
 						else
@@ -220,7 +221,7 @@ namespace Cyvovo.Beldalio.KuntaGml
 				forwardMap.Add(layer, fRmo);
 			
 			if (rRmo == null && !reverseMap.ContainsKey(layer))
-				reverseMap.Add(layer, fRmo);
+				reverseMap.Add(layer, UseOnlyReverse ? null : fRmo);
 			
 			if (rRmo != null)
 				return rRmo;
