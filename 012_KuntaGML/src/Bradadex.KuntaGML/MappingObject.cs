@@ -44,7 +44,7 @@ namespace Cyvovo.Beldalio.KuntaGml
             labelLayer = mo.labelLayer;
 			blockLayer = mo.blockLayer;
 
-			Dictionary<string, string> dict = new Dictionary<string, string>();
+			Dictionary<string, string> dict = new Dictionary<string, string>(mo.blockTranslations.Comparer);
 			foreach (KeyValuePair<string, string> kvp in mo.blockTranslations)
 				dict.Add(kvp.Key, kvp.Value);
 			blockTranslations = dict;
