@@ -22,6 +22,9 @@ namespace Cyvovo.Beldalio.KuntaGml
 
         private String substitutionGroup = "";
 
+        [ThreadStatic]
+        private static List<XmlSchemaType> typesInProgress;
+
         public SchemaMapObject(XmlSchemaElement element, SchemaMapObject root)
         {
             name = GetQualifiedName(element);
@@ -39,7 +42,15 @@ namespace Cyvovo.Beldalio.KuntaGml
             substitutionGroup = GetSubstitutionGroup(element);
             if (substitutionGroup != "")
                 AddSubstitutionGroupToRootDirectory(root);
-            AddSubMappingObjects(root, element);
+            XmlSchemaType est = element.ElementSchemaType;
+            if (typesInProgress == null)
+                typesInProgress = new List<XmlSchemaType>();
+            if (est == null || !typesInProgress.Contains(est))
+            {
+                typesInProgress.Add(est);
+                try { AddSubMappingObjects(root, element); }
+                finally { typesInProgress.RemoveAt(typesInProgress.Count - 1); }
+            }
 
         }
 
