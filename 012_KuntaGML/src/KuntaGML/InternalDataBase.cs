@@ -223,7 +223,7 @@ namespace Cyvovo.Beldalio.KuntaGml
         private List<GeometryPacket> GetBaseGeometriesWithXdata(KuntaGmlObject o)
         {
             List<GeometryPacket> retList = new List<GeometryPacket>();
-            if (o == null) return retList;
+            if (o == null || mapper == null) return retList;
             if (o.Type == xmlTagLabels || o.Type == xmlTagLabel) return retList;
             MappingObject mo = mapper.GetMapping(o);
             RenderSettings rs;
