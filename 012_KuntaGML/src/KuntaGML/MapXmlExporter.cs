@@ -113,6 +113,11 @@ namespace Cyvovo.Beldalio.KuntaGml
                     loc = (XmlElement)nodes[0];
                     loc.RemoveAll();
                 }
+                else
+                {
+                    loc = GeneralXmlExporter.CreateElement(doc, "kanta:sijainti");
+                    ret.AppendChild(loc);
+                }
 
                 if (o.Type == "kanta:LuokittelematonAlue")
                 {
