@@ -78,8 +78,11 @@ namespace Cyvovo.Beldalio.KuntaGml
 			if (locations.Name != XmlTagLocations)
 				return ret;
 			
-			foreach (XmlElement e in locations.ChildNodes)
+			foreach (XmlNode n in locations.ChildNodes)
 			{
+				XmlElement e = n as XmlElement;
+				if (e == null)
+					continue;
 				ret.AddRange(GetLocation(e));
 			}
 
