@@ -52,7 +52,7 @@ namespace Cyvovo.Beldalio.KuntaGml
                             return "kaava_" + inc.Next().ToString();
                         }
                         else
-                            return parent.Id;
+                            return parent.GetIdOrInheritedId();
                     case "akaava:kaavamaarayskirjasto":
                         return "31.3.2000 Ympäristöministeriön asetus MRL:n mukaisista kaavamerkinnöistä";
                     case "kanta:toimitusPvm":
