@@ -374,8 +374,8 @@ namespace Cyvovo.Beldalio.OracleToGarnotro
         {
             string table = defs.OracleTableLocation;
             string srid = TableSrid();
-            if (!oracleLink.ExecuteNonQueryWithoutTransaction("delete from " + table + " where " + ColumnBatch + " = '" + batchName.Replace("'", "''") + "'"))
-                return false;
+            List<string> queries = new List<string>();
+            queries.Add("delete from " + table + " where " + ColumnBatch + " = '" + batchName.Replace("'", "''") + "'");
             for (int i = 0; i < geometries.Count; i++)
             {
                 if (ProgressCallBack != null && !ProgressCallBack(i, geometries.Count))
@@ -387,10 +387,9 @@ namespace Cyvovo.Beldalio.OracleToGarnotro
                 string sql = "insert into " + table + " (" + ColumnBatch + ", " + defs.OracleColumnMapping + ", " + defs.OracleColumnLayer + ", "
                     + ColumnXdata + ", " + ColumnObject + ", " + defs.OracleColumnGeometry + ") values (" + Str(batchName) + ", " + Str(mgp.Name)
                     + ", " + Str(mgp.RenderSettings.Layer) + ", " + Str(XdataToString(mgp.Xdata)) + ", " + Str(DrawingObject(mgp.Geometry)) + ", " + sdo + ")";
-                if (!oracleLink.ExecuteNonQueryWithoutTransaction(sql))
-                    return false;
+                queries.Add(sql);
             }
-            return true;
+            return oracleLink.ExecuteUpdateQuery(queries);
         }
 
         /// <summary>
