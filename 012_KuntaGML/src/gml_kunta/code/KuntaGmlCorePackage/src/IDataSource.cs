@@ -323,7 +323,7 @@ namespace Cyvovo.Beldalio.KuntaGml
         private BoundingBox CoordinateStringToBoundingBox(string coordString)
         {
             BoundingBox retVal;
-            string[] value = coordString.Trim().Split(new char[0], StringSplitOptions.RemoveEmptyEntries);
+            string[] value = (coordString ?? "").Trim().Split(new char[0], StringSplitOptions.RemoveEmptyEntries);
             if (value.Length > 3)
             {
                 try
