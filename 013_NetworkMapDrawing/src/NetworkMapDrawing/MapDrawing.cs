@@ -421,7 +421,7 @@ namespace NetworkMap
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "Error opening file " + fileName + ".");
-                return null;
+                return new List<string>();
             }
 
             List<string> lines = new List<string>();
