@@ -281,6 +281,8 @@ namespace Cyvovo.Beldalio.ImportExport.Soundings
             }
             else
             {
+                if (angles_[0].Item1 > 0.01)
+                    ret.Z -= angles_[0].Item1;
                 for (int i = 0; i < angles_.Count; i++)
                 {
                     double nextDepth = ((i == angles_.Count - 1) ? MaxDepth : angles_[i + 1].Item1);
