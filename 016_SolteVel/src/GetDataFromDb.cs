@@ -29,7 +29,7 @@ namespace Cyvovo.Beldalio.SolteVel
 		{
 			Soundings.db.errorText = string.Empty;
 			DataSet data = Soundings.db.ExecuteManyQueries(Soundings.connectString, new ArrayList(queries.ToArray()));
-			if (data.Tables.Count < tables.Count) 
+			if (data != null && data.Tables.Count < tables.Count) 
 			{
 				MessageBox.Show(Soundings.db.errorText);
 				return null;
