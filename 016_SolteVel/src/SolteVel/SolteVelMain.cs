@@ -110,7 +110,7 @@ namespace Cyvovo.Beldalio.SolteVel {
       PromptPointResult pPtRes = Soundings.SCad.GetPoint(pPtSWOpts);
       if (pPtRes.Status == PromptStatus.OK) {
         point1 = new Point3d(pPtRes.Value.X, pPtRes.Value.Y, 0);
-      } else if (pPtRes.Status != PromptStatus.Cancel || !Soundings.GBL.MapPointsGiven) {
+      } else if (pPtRes.Status != PromptStatus.None || !Soundings.GBL.MapPointsGiven) {
         return;
       }
 
@@ -127,7 +127,7 @@ namespace Cyvovo.Beldalio.SolteVel {
       pPtRes = Soundings.SCad.GetCorner(pPtCrnOpts);
       if (pPtRes.Status == PromptStatus.OK) {
         point2 = new Point3d(pPtRes.Value.X, pPtRes.Value.Y, 0);
-      } else if (pPtRes.Status != PromptStatus.Cancel || !Soundings.GBL.MapPointsGiven) {
+      } else if (pPtRes.Status != PromptStatus.None || !Soundings.GBL.MapPointsGiven) {
         return;
       }
 
