@@ -480,8 +480,7 @@ namespace Cyvovo.Beldalio.SolteVel
 				if (sr2.SymId == (int)Soundings.Symbols.TankoMurskaus)
 				{
 					soundingsRows.RemoveAt(i);
-					if (i > 0)
-						i--;
+					i--;
 				}
 			}
 			Soundings.SymidSorterClass SSC = new Soundings.SymidSorterClass();
@@ -1202,7 +1201,10 @@ namespace Cyvovo.Beldalio.SolteVel
 							bool commentChanged = false;
 							DataRow row = levelTable.Rows[rowCount];
 								
-							DateTime measureDate = TimeString2Date(DataBaseOperations.CheckStringAndConvert(row[1], "00.00.0000"));
+							string measureDateStr = DataBaseOperations.CheckStringAndConvert(row[1], "00.00.0000");
+							if (measureDateStr == "00.00.0000")
+								continue;
+							DateTime measureDate = TimeString2Date(measureDateStr);
 							double metLevel = DataBaseOperations.CheckDoubleAndConvert(row[0], 0.0);
 
 							if (metLevel < -9999.0)
@@ -1554,7 +1556,7 @@ namespace Cyvovo.Beldalio.SolteVel
                                            SqlText(dbProject) + "' and projekti like '" + SqlText(proj) + "' and snr = " + dbSnr.ToString();
 
                         DataTable exeTable = general.getDataFromDb.SelectDataTable(tmpQuery1);
-                        if (exeTable != null)
+                        if (exeTable != null && exeTable.Rows.Count > 0)
                             srList.Add(SR);
 
 						if (symType == (int)Soundings.Symbols.ExtensibleSounding)
@@ -1578,7 +1580,7 @@ namespace Cyvovo.Beldalio.SolteVel
 
 							DataTable exeTable2 = general.getDataFromDb.SelectDataTable(tmpQuery2);
 
-							if (exeTable2 != null)
+							if (exeTable2 != null && exeTable2.Rows.Count > 0)
 								srList.Add(SR2);
 						}
 					}
