@@ -13,7 +13,7 @@ class TransactionHelper : IDisposable
         if (tr == null)
         {
             Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
-            TransactionManager tm = doc.Database.TransactionManager;
+            Autodesk.AutoCAD.DatabaseServices.TransactionManager tm = doc.Database.TransactionManager;
             tr = tm.StartTransaction();
 
         }
