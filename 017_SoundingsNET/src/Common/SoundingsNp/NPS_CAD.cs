@@ -466,7 +466,7 @@ namespace Cyvovo.Beldalio.SolteVel
 
                                 DataTable ptable = general.getDataFromDb.SelectDataTable(qMuK);
 
-                                if (ptable != null && ptable.Rows.Count > 0)
+                                if (ptable != null && ptable.Rows.Count > 0 && ptable.Rows[0][2] != System.DBNull.Value)
                                 {
                                     gwMin = DataBaseOperations.CheckDoubleAndConvert(ptable.Rows[0][0], 0);
                                     gwMaxGive = DataBaseOperations.CheckDoubleAndConvert(ptable.Rows[0][1], 0);
@@ -641,7 +641,7 @@ namespace Cyvovo.Beldalio.SolteVel
                                 DataTable labTable = general.getDataFromDb.SelectDataTable("Select * from " + dRow.MeteringsTable +
                                     " where projekti = '" + SqlText(dRow.Project) + "' and snr = " + dRow.Snr.ToString() + " order by syvyys");
                                 Attributes labattr = new Attributes();
-                                addx = x;
+                                addx += x;
                                 labattr.Add("D1VAL", DataBaseOperations.CheckStringColumn(table, "lahdetyo", 0, string.Empty));
                                 labattr.Add("A3VAL", project);
                                 labattr.Add("A2VAL", rigType);
@@ -1038,6 +1038,9 @@ namespace Cyvovo.Beldalio.SolteVel
                     "  Virhe vaikuttaa myös kyseiselle lomakkeelle tuleviin muihin tietoihin.\n" + "  Projekti: " + 
                     row.Project + ", snr: " + row.Snr.ToString() + "(x:" + row.X.ToString("F3", Soundings.NfiAcad) + ", y:" +
                     row.Y.ToString("F3", Soundings.NfiAcad) + ", z:" + row.Z.ToString("F3", Soundings.NfiAcad) + ")");
+                    diaRows = new System.Collections.Generic.List<SoundingsRow>();
+                    sheetCorner.X += x + addx;
+                    addx = 0;
                 }
             }
 
@@ -1166,7 +1169,7 @@ namespace Cyvovo.Beldalio.SolteVel
                     SoundingsRow valmy = new SoundingsRow(ofk);
                     string getSRowString = "Select xkoord, ykoord, zkoord from sijainti where projekti = '" + SqlText(ppr) + "' and snr = " + pps.ToString();
                     DataTable dt = general.getDataFromDb.SelectDataTable(getSRowString);
-                    if (dt != null)
+                    if (dt != null && dt.Rows.Count > 0)
                     {
                         valmy.Alength = 0;
                         valmy.Blength = 0;
