@@ -40,7 +40,7 @@ namespace Cyvovo.Beldalio.SolteVel
             DataSet ds = Soundings.db.ExecuteManyQueries(Soundings.connectString, new
             System.Collections.ArrayList(queries.ToArray()));
 
-            if (ds.Tables.Count < tables.Count)
+            if (ds != null && ds.Tables.Count < tables.Count)
             {
                 MessageBox.Show(Soundings.db.errorText);
                 return null;
@@ -65,7 +65,8 @@ namespace Cyvovo.Beldalio.SolteVel
             DataBaseStructureObject dbsob = DataBaseStructureDefinitions.GetSoundingTypeDefinition().GetDbsObject(table);
             string q = dbsob.GetSelectString(s1);
             ds = general.getDataFromDb.Select(q, table);
-            ds.DataSetName = q;
+            if (ds != null)
+                ds.DataSetName = q;
             return ds;
         }
 
@@ -95,7 +96,8 @@ namespace Cyvovo.Beldalio.SolteVel
                 q = q + " order by " + orderByFieldName;
 
             ds = general.getDataFromDb.Select(q, t);
-            ds.DataSetName = q;
+            if (ds != null)
+                ds.DataSetName = q;
             return ds;
         }
 
@@ -121,7 +123,7 @@ namespace Cyvovo.Beldalio.SolteVel
                 if (labor != "")
                 {
                     DataSet ds = GetCommonGrainityDataSet(project, labor);
-                    if (ds.Tables.Contains("rakeisuus"))
+                    if (ds != null && ds.Tables.Contains("rakeisuus"))
                     {
                         dts.Add(ds.Tables["rakeisuus"]);
                     }
@@ -137,7 +139,8 @@ namespace Cyvovo.Beldalio.SolteVel
             string qpart = "where projekti = '" + EscapeSql(project) + "' and snr = '" + EscapeSql(snr) + "'";
             string q = "select zkoord from " + table + " " + qpart;
             ds = general.getDataFromDb.Select(q, table);
-            ds.DataSetName = q;
+            if (ds != null)
+                ds.DataSetName = q;
             return ds;
         }
     }
