@@ -71,13 +71,13 @@ namespace Cyvovo.Beldalio.SolteVel
                  scx = 100;
                  this.textBoxHorizontalScale.Text = scx.ToString();
              }
-             scy = int.Parse(this.textBoxVerticalScale.Text);
+             scy = (int)double.Parse(this.textBoxVerticalScale.Text);
              if (scy < 10)
              {
                  scy = 100;
                  this.textBoxVerticalScale.Text = scy.ToString();
              }
-             scm = int.Parse(this.textBoxMarkingScale.Text);
+             scm = (int)double.Parse(this.textBoxMarkingScale.Text);
              if (scm < 50)
              {
                  scm = 1000;
