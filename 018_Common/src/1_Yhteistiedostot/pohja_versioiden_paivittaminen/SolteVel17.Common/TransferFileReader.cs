@@ -173,7 +173,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 			if (str == "LA")
 			{
 				this.SetTabValue(1, ref tabValues, ref this.laMachineId);
-				this.SetTabValue(1, ref tabValues, ref this.laMachineExplanation);
+				this.SetTabValue(2, ref tabValues, ref this.laMachineExplanation);
 				return new TransferFileReader.DelegateDelegate(this.ParseLine);
 			}
 			
@@ -316,7 +316,10 @@ namespace Cyvovo.Beldalio.SolteVel.Common
                 
 				if (str == "-1")
 				{
-					this.lastAddedLocationRow["EndType"] = strArray[1];
+					if (strArray.Length > 1)
+					{
+						this.lastAddedLocationRow["EndType"] = strArray[1];
+					}
 					return new TransferFileReader.DelegateDelegate(this.ParseLine);
 				}
 
