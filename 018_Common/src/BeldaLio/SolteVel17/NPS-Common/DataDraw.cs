@@ -77,10 +77,11 @@ namespace Cyvovo.Beldalio.SolteVel.Common
                     subSrs.Add(srs[i]);
 
                     testCounter++;
-
-                    if ((i < srs.Count - 1
+                }
+                {
+                    if (subSrs.Count > 0 && ((i < srs.Count - 1
                         && (srs[i].SymId != srs[i + 1].SymId || srs[i].Project != srs[i + 1].Project || testCounter == testCount))
-                        || i == srs.Count - 1)
+                        || i == srs.Count - 1))
                     {
                         //now we have a query and subSrs for symbol drawing
                         //query for all control data at once
@@ -126,7 +127,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
                             //if korvausmaasto is selected then only kk symbol is drawn and no need for this
                             if (sr.SymId == SymbolTrialPitKK && optDs.Map[0].TrialPitKK == true)
                             {
-                                if ("KK" != DataBaseOperations.CheckStringColumn(controlTable, "ottotapa", rows[0]).ToUpper())
+                                if (rows.Length > 0 && "KK" != DataBaseOperations.CheckStringColumn(controlTable, "ottotapa", rows[0]).ToUpper())
                                 {
                                     symbolID = SymbolTrialPitKO;
                                 }
@@ -172,8 +173,8 @@ namespace Cyvovo.Beldalio.SolteVel.Common
                                     //check for missing trend directions.
                                     // => no direction drawn
 
-                                    double porausArvo = DataBaseOperations.CheckDoubleColumn(controlTable, "poraussuunta", rows[0]);
-                                    double karttaArvo = DataBaseOperations.CheckDoubleColumn(controlTable, "karttasuunta", rows[0]);
+                                    double porausArvo = rows.Length > 0 ? DataBaseOperations.CheckDoubleColumn(controlTable, "poraussuunta", rows[0]) : 0.0;
+                                    double karttaArvo = rows.Length > 0 ? DataBaseOperations.CheckDoubleColumn(controlTable, "karttasuunta", rows[0]) : 0.0;
 
                                     double suunta = (porausArvo / 200) * Math.PI;
 
@@ -187,7 +188,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
                                     double trend = (karttaArvo / 200) * Math.PI;
 
                                     double paatVaSyvyys =
-                                        DataBaseOperations.CheckDoubleColumn(controlTable, "paattymissyv", rows[0],-999.9);
+                                        rows.Length > 0 ? DataBaseOperations.CheckDoubleColumn(controlTable, "paattymissyv", rows[0],-999.9) : -999.9;
 
 
                                     if (paatVaSyvyys > 0)
