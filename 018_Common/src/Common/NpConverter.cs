@@ -22,7 +22,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 		{
 			if(n.Length == 0) 
 				n = "0";
-			return double.Parse(n);
+			return double.Parse(n.Replace(",", "."), FmtInfo);
 		}
 
 		/// <summary>
