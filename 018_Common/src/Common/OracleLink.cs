@@ -98,7 +98,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
             DataSet ds = new DataSet();
             if (!this.Connected)
             {
-                this.eh.ShowMessage("Error: Database connection is " + this.oc.State.ToString());
+                this.eh.ShowMessage("Error: Database connection is " + (this.oc == null ? "not created" : this.oc.State.ToString()));
                 return ds;
             }
             OracleCommand comm = new OracleCommand(query);
@@ -142,7 +142,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
             DataSet ds = new DataSet();
             if (!this.Connected)
             {
-                this.eh.ShowMessage("Error: Database connection is " + this.oc.State.ToString());
+                this.eh.ShowMessage("Error: Database connection is " + (this.oc == null ? "not created" : this.oc.State.ToString()));
                 return ds;
             }
             int queryConNr = 0;
@@ -177,7 +177,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
         {
             if (!this.Connected)
             {
-                this.eh.ShowMessage("Error: Database connection is " + this.oc.State.ToString());
+                this.eh.ShowMessage("Error: Database connection is " + (this.oc == null ? "not created" : this.oc.State.ToString()));
                 return false;
             }
             OracleCommand cmd = new OracleCommand();
@@ -237,7 +237,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 
         public DataSet SelectFirstN(string query, string orderByString, string sourceTable, int count)
         {
-            string limMinCountQuery = query + " and rownum < " + count.ToString() + orderByString;
+            string limMinCountQuery = "select * from (" + query + orderByString + ") where rownum <= " + count.ToString();
             DataSet ds = new DataSet();
 
             return this.Select(limMinCountQuery, sourceTable);
@@ -256,7 +256,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
             DataSet ds = new DataSet();
             if (!this.Connected)
             {
-                this.eh.ShowMessage("Error: Database connection is " + this.oc.State.ToString());
+                this.eh.ShowMessage("Error: Database connection is " + (this.oc == null ? "not created" : this.oc.State.ToString()));
                 return ds;
             }
             string currentQuery = "";
@@ -292,7 +292,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
         {
             if (!this.Connected)
             {
-                this.eh.ShowMessage("Error: Database connection is " + this.oc.State.ToString());
+                this.eh.ShowMessage("Error: Database connection is " + (this.oc == null ? "not created" : this.oc.State.ToString()));
                 return;
             }
             String stmt = "call checkdepth(:shortTable, :project, :snr)";
@@ -320,7 +320,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
         {
             if (!this.Connected)
             {
-                this.eh.ShowMessage("Error: Database connection is " + this.oc.State.ToString());
+                this.eh.ShowMessage("Error: Database connection is " + (this.oc == null ? "not created" : this.oc.State.ToString()));
                 return false;
             }
             OracleCommand comm = new OracleCommand(query, oc);
@@ -353,7 +353,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 
             if (!this.Connected)
             {
-                this.eh.ShowMessage("Error: Database connection is " + this.oc.State.ToString());
+                this.eh.ShowMessage("Error: Database connection is " + (this.oc == null ? "not created" : this.oc.State.ToString()));
                 return "";
             }
 
@@ -372,7 +372,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
             if (dt == null) return false;
             if (!this.Connected)
             {
-                this.eh.ShowMessage("Error: Database connection is " + this.oc.State.ToString());
+                this.eh.ShowMessage("Error: Database connection is " + (this.oc == null ? "not created" : this.oc.State.ToString()));
                 return false;
             }
             OracleTransaction tr = this.oc.BeginTransaction();
@@ -405,7 +405,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
             if (queries == null) return false;
             if (!this.Connected)
             {
-                this.eh.ShowMessage("Error: Database connection is " + this.oc.State.ToString());
+                this.eh.ShowMessage("Error: Database connection is " + (this.oc == null ? "not created" : this.oc.State.ToString()));
                 return false;
             }
             OracleCommand cmd = new OracleCommand();
@@ -507,10 +507,12 @@ namespace Cyvovo.Beldalio.SolteVel.Common
         }
         public DataSet Select(List<string> queries, List<string> tables)
         {
+            DataSet result = new DataSet();
             for (int i = 0; i < queries.Count && i < tables.Count; i++)
             {
-                this.Select(queries[i].ToString(), tables[i].ToString());
+                result.Merge(this.Select(queries[i].ToString(), tables[i].ToString()));
             }
+            this.ds = result;
             return this.ds;
         }
         public DataSet Select(String query, String sourceTable)
