@@ -2598,7 +2598,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common {
 				boreRadius = 2;
 			}
 
-            if (!meterings.Columns.Contains("MAALAJI")) return false;
+            if (!meterings.Columns.Contains("MAALAJI")) { boreRadius = originalBoreRadius; return false; }
 			bool firstRow = true;
 
             foreach (DataRow dr in meterings.Rows) {
