@@ -115,6 +115,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
         {
             return (this.scaleVector != new LanvoVioNet.Point3d(1, 1, 1) ||
                 this.rotateVectorRadians != new LanvoVioNet.Point3d() ||
+                !NpConverter.Eq(this.rotateCustomRadians, 0.0) ||
                 this.moveVector != new LanvoVioNet.Point3d());
         }
 
@@ -122,6 +123,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
         {
             return (((this.scaleVector != new LanvoVioNet.Point3d(1, 1, 1)) && (p != new LanvoVioNet.Point3d())) ||
                 ((this.rotateVectorRadians != new LanvoVioNet.Point3d()) && (p != new LanvoVioNet.Point3d())) ||
+                ((!NpConverter.Eq(this.rotateCustomRadians, 0.0)) && (p != new LanvoVioNet.Point3d())) ||
                 (this.moveVector != new LanvoVioNet.Point3d()));
         }
 
