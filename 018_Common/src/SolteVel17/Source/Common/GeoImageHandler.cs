@@ -201,7 +201,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
         sr.Y = y;
         sr.Z = z;
         sr.Alength = poleCountPosition;
-        sr.Blength = 0.0;
+        sr.Blength = distanceFromCrossSectionLine;
         return AddGeoImage(meteringsTable, infoTable, interpretationMeterings, grainityMeterings, sr);
     }
 
