@@ -216,7 +216,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
       m.Add("RAKEISUUS", "RK"); 
 
 
-            teklaToSolteVelMainTableMap = m;
+            teklaToSolteVelMainTableMapReverse = m;
             return m;
         }
 
@@ -590,11 +590,11 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 
                 if ((snr != "-1") && DrillingCheck(project, snr, dr))
                 {
-                    newDs.Tables[newSitesTable].Rows.Add(GetItemArrayWithSnr(snr, dr.ItemArray));
+                    newDs.Tables[newSitesTable].Rows.Add(ds.Tables[mainTable].Columns.Contains("SNR") ? dr.ItemArray : GetItemArrayWithSnr(snr, dr.ItemArray));
                 }
                 else
                 {
-                    newDs.Tables[mainTable].Rows.Add(GetItemArrayWithSnr(snr, dr.ItemArray));
+                    newDs.Tables[mainTable].Rows.Add(ds.Tables[mainTable].Columns.Contains("SNR") ? dr.ItemArray : GetItemArrayWithSnr(snr, dr.ItemArray));
                     if (ds.Tables.Contains(dt))
                     {
                         foreach (DataRow dr2 in ds.Tables[dt].Rows)
