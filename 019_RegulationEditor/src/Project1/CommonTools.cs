@@ -820,7 +820,7 @@ namespace RegulationEditor
             ta.GetLegendDesc(legendcode,regtype);
 
             object o = ta.GetLegendDesc(legendcode, regtype);
-            return legendcode + ": " + o.ToString();
+            return legendcode + ": " + Convert.ToString(o);
         }
 
         public string MapDesc(OracleConnection oConnection, decimal mapcode, decimal regtype)
@@ -831,7 +831,7 @@ namespace RegulationEditor
             ta.GetMapDesc(mapcode, regtype);
 
             object o = ta.GetMapDesc(mapcode, regtype);
-            return mapcode + ": " + o.ToString();
+            return mapcode + ": " + Convert.ToString(o);
         }
 
         public static string DoWordWrap(int lineWidth,string text)
