@@ -126,7 +126,10 @@ namespace RegulationEditor {
                     }
                     xdoc.Save(saveFileDialogXml.FileName);
                 }
-                catch {}
+                catch (Exception x) {
+                    MessageBox.Show("Tiedoston tallennus ei onnistunut.\n\n" + x.Message, "Tietokannan tallennus");
+                    return false;
+                }
                 return true;
             }
             return false;
@@ -793,7 +796,7 @@ namespace RegulationEditor {
                 for (int i = compare.Length; i < x; i++) {
                     asemakaava[i].Delete();
                 }
-                this.StatsModifiedRegulation(asemakaava[0].KOODI);
+                this.StatsModifiedRegulation(code);
             }
             if (compare.Length != asemakaava.Length) { // Rivien määrä muuttui, luetaan taulut uudestaan.
                 compare = table1.Select("koodi = '" + code + "' and lang = '" + lang + "'", "rivino") as DataBaseDs.VidkaSeliRow[];
@@ -832,18 +835,22 @@ namespace RegulationEditor {
                     return false;   //muutetaan tietokantaa uudemmalla ohjelmaversiolla
                 }
 
+                OracleTransaction txn = this.oConnection.BeginTransaction();
                 string sql = "DELETE FROM VIDKATYPE";
                 OracleCommand cmd3;
                 try {
                     cmd3 = new OracleCommand(sql, this.oConnection);
+                    cmd3.Transaction = txn;
                     cmd3.ExecuteNonQuery();
                     cmd3.Dispose();
                 }
                 catch (OracleException ce) {
+                    txn.Rollback();
                     MessageBox.Show(ce.Message, "Virhe tietokannan alustuksessa");
                     return false;
                 }
                 catch (Exception e) {
+                    txn.Rollback();
                     MessageBox.Show(e.ToString(), "Virhe tietokannan alustuksessa");
                     return false;
                 }
@@ -854,14 +861,17 @@ namespace RegulationEditor {
                 OracleCommand cmd4;
                 try {
                     cmd4 = new OracleCommand(sql1, this.oConnection);
+                    cmd4.Transaction = txn;
                     cmd4.ExecuteNonQuery();
                     cmd4.Dispose();
                 }
                 catch (OracleException ce) {
+                    txn.Rollback();
                     MessageBox.Show(ce.Message, "Virhe tietokannan alustuksessa");
                     return false;
                 }
                 catch (Exception e) {
+                    txn.Rollback();
                     MessageBox.Show(e.ToString(), "Virhe tietokannan alustuksessa");
                     return false;
                 }
@@ -877,6 +887,7 @@ namespace RegulationEditor {
                         sql = "INSERT INTO VIDKASELI(LANG,KOODI,RIVINO,ARVO,RIVI,KATYPE) VALUES( :pLang, :pKoodi, :pRivino, :pArvo, :pRivi, :pKatype) ";
                         try {
                             cmd3 = new OracleCommand(sql, this.oConnection);
+                            cmd3.Transaction = txn;
                             cmd3.Parameters.AddWithValue("pLang", uusilang);
                             cmd3.Parameters.AddWithValue("pKoodi", dataBaseDs1.Tables["VidkaSeli"].Rows[kohta].ItemArray[1].ToString());
                             cmd3.Parameters.AddWithValue("pRivino", dataBaseDs1.Tables["VidkaSeli"].Rows[kohta].ItemArray[2].ToString());
@@ -887,10 +898,12 @@ namespace RegulationEditor {
                             cmd3.Dispose();
                         }
                         catch (OracleException ce) {
+                            txn.Rollback();
                             MessageBox.Show(ce.Message, "Virhe tietokannan alustuksessa");
                             return false;
                         }
                         catch (Exception e) {
+                            txn.Rollback();
                             MessageBox.Show(e.ToString(), "Virhe tietokannan alustuksessa");
                             return false;
                         }
@@ -902,6 +915,7 @@ namespace RegulationEditor {
                         sql = "INSERT INTO VIDKATYPE(KENTTA,KOODI,KUVAUS,VIITE,TASO,PIKAVALINTA,KATKAISUESTO) VALUES( :pKentta, :pKoodi, :pKuvaus, :pViite, :pTaso, :pPikavalinta, :pKatkaisuesto) ";
                         try {
                             cmd3 = new OracleCommand(sql, this.oConnection);
+                            cmd3.Transaction = txn;
                             cmd3.Parameters.AddWithValue("pKentta", dataBaseDs1.Tables["VidkaType"].Rows[kohta].ItemArray[0].ToString());
                             cmd3.Parameters.AddWithValue("pKoodi", dataBaseDs1.Tables["VidkaType"].Rows[kohta].ItemArray[1].ToString());
                             cmd3.Parameters.AddWithValue("pKuvaus", dataBaseDs1.Tables["VidkaType"].Rows[kohta].ItemArray[2].ToString());
@@ -913,16 +927,19 @@ namespace RegulationEditor {
                             cmd3.Dispose();
                         }
                         catch (OracleException ce) {
+                            txn.Rollback();
                             MessageBox.Show(ce.Message, "Virhe tietokannan alustuksessa");
                             return false;
                         }
                         catch (Exception e) {
+                            txn.Rollback();
                             MessageBox.Show(e.ToString(), "Virhe tietokannan alustuksessa");
                             return false;
                         }
                     }
                 }
 
+                txn.Commit();
                 return true;
             }
             return false;
