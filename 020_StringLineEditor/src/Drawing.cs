@@ -101,7 +101,7 @@ namespace StringLineEditor
                         return tblRecId;
                 }
             }
-            return retVal;
+            return ObjectId.Null;
         }
         /// <summary>
         /// When a new block is inserted, this function has to be used to update the attribute definitions.
@@ -185,7 +185,7 @@ namespace StringLineEditor
             }
             foreach (ObjectId attRefId in blkRef.AttributeCollection)
             {
-                var attRef = tr.GetObject(attRefId, OpenMode.ForWrite) as AttributeReference;
+                var attRef = tr.GetObject(attRefId, OpenMode.ForRead) as AttributeReference;
 
                 foreach (var kvp in attributes)
                 {
@@ -299,8 +299,8 @@ namespace StringLineEditor
         /// <returns>User input as double or null</returns>
         internal static double? PromptForValue(string prompt, double defaultValue)
         {
-            // Invariant culture for locale nonsense
-            string dv = defaultValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            // Current culture, so the default parses back the same way as typed input
+            string dv = defaultValue.ToString(System.Globalization.CultureInfo.CurrentCulture);
 
             double modV;
 
