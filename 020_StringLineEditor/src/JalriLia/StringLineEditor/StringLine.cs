@@ -231,7 +231,7 @@ namespace StringLineEditor
             if (start != null)
             {
                 this.InfraCode = start.ToString();
-                nameFromLayer = layer.Substring(infraCodeLength);
+                nameFromLayer = layer.Length > infraCodeLength ? layer.Substring(infraCodeLength) : null;
             }
             else
             {
@@ -551,7 +551,7 @@ namespace StringLineEditor
             foreach (var point2 in line2.Points.Skip(1))
             {
                 var segmentStart = point1; point1 = point2;
-                if (Math.Abs(xCoord - point2.X) > maxDistance)
+                if (xCoord < Math.Min(segmentStart.X, point2.X) - maxDistance || xCoord > Math.Max(segmentStart.X, point2.X) + maxDistance)
                 {
                     continue;
                 }
