@@ -1014,7 +1014,10 @@ namespace StringLineEditor
             foreach (XmlNode irregularLineNode in alignmentsNode.SelectNodes(irregLinePath, nsmgr))
             {
                 XmlNode alignmentNode = irregularLineNode.ParentNode.ParentNode;
-                alignmentsNode.RemoveChild(alignmentNode);
+                if (alignmentNode.ParentNode == alignmentsNode)
+                {
+                    alignmentsNode.RemoveChild(alignmentNode);
+                }
             }
 
             // remove any IM_feature having the stringline layers in it
