@@ -119,7 +119,7 @@ namespace StringLineEditor
 
     public override string ToString()
     {
-      return $"{lineId}|{station:0.000}|{surface:0.00}|{layerId:0}";
+      return FormattableString.Invariant($"{lineId}|{station:0.000}|{surface:0.00}|{layerId:0}");
     }
 
     public void Dump()
