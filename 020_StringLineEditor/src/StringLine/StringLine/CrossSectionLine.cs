@@ -125,6 +125,16 @@ namespace StringLineEditor
             vertices.AddRange(RoadPoints);
             vertices.AddRange(RightEdgePoints);
 
+            if (!HasRoadPoints && !PlineObjId.IsNull)
+            {
+                vertices.Clear();
+                foreach (ObjectId vId in (Polyline3d)tr.GetObject(PlineObjId, OpenMode.ForRead, false, true))
+                {
+                    var pv = (PolylineVertex3d)tr.GetObject(vId, OpenMode.ForRead);
+                    vertices.Add(new Tuple<Point3d, PointInfo>(pv.Position, new PointInfo((string)null, pv)));
+                }
+            }
+
             if (vertices.Count < 3)
             {
                 return 0;
