@@ -329,6 +329,8 @@ namespace StringLineEditor
         {
             Vector3d extensionVec = (pt2 - pt1).GetNormal() * extensionDistance;
             intersectionPt = new Point3d();
+            Point3d? extPt = null;
+            IntersectionMode extMode = IntersectionMode.NoIntersect;
             foreach (Triangle trinlge in triangles)
             {
                 bool usePoints = true;
@@ -349,19 +351,24 @@ namespace StringLineEditor
                     intersectionPt = Triangle.IntersectWithLine(pt1, pt2, linePts);
                     if (intersectionPt.HasValue)
                         return IntersectionMode.Intersects;
-                    if (extendAtEnd)
+                    if (extendAtEnd && !extPt.HasValue)
                     {
-                        intersectionPt = Triangle.IntersectWithLine(pt1,pt2+extensionVec, linePts);
-                        if (intersectionPt.HasValue)
-                            return IntersectionMode.ExtendsAtEnd;
+                        extPt = Triangle.IntersectWithLine(pt1,pt2+extensionVec, linePts);
+                        if (extPt.HasValue)
+                            extMode = IntersectionMode.ExtendsAtEnd;
                     }   
-                    if (extendAtStart)
+                    if (extendAtStart && !extPt.HasValue)
                     {
-                        intersectionPt = Triangle.IntersectWithLine(pt1 -extensionVec, pt2, linePts);
-                        if (intersectionPt.HasValue)
-                            return IntersectionMode.ExtendsAtStart;
+                        extPt = Triangle.IntersectWithLine(pt1 -extensionVec, pt2, linePts);
+                        if (extPt.HasValue)
+                            extMode = IntersectionMode.ExtendsAtStart;
                     }
                 }
+            }
+            if (extPt.HasValue)
+            {
+                intersectionPt = extPt;
+                return extMode;
             }
             return IntersectionMode.NoIntersect;
         }
