@@ -108,7 +108,7 @@ namespace StringLineEditor
 
             // Check if intersectionpoint is inside triangle.
             LineSegment3d prjLine = new LineSegment3d(
-                intPts[0], pt1 - pt2);
+                intPts[0], (pt1 - pt2).GetNormal() * (intPts[0].DistanceTo(pt1) + intPts[0].DistanceTo(pt2) + intPts[0].DistanceTo(pt3)));
 
             int nSect = 0;
             // Triangle intersections.
