@@ -29,6 +29,7 @@ namespace RegulationEditor {
 
         // Connection:
         private OracleConnection oConnection;
+        private OracleTransaction ykTxn; // SaveNPAPREG: poistot ja lisäykset samassa transaktiossa
         private string connstring;
  
         // Xml DataSet painted to the "visual" part of the program:
@@ -1416,8 +1417,10 @@ namespace RegulationEditor {
 
                 var ver1 = ParseDouble(CommonTools.TietoKantaVersio.ToString().Replace(".", ","));
 
+                this.ykTxn = this.oConnection.BeginTransaction();
                 if (this.DeleteNPAPREGDESC(libId)) {
                     if (!this.DeleteNPAPREGSETTINGS(libId)) {
+                        this.ykTxn.Rollback();
                         // Virhe poistossa
                         MessageBox.Show("Määräysten poistossa tapahtui virhe. Ei voida jatkaa.", "Tiedonsiirtovirhe");
                         return false;
@@ -1425,20 +1428,24 @@ namespace RegulationEditor {
                     MessageBox.Show("Tallennetaan valittuun kirjastoon tiedostosta \"" + dbfile + "\" taulujen \"NPAPREGSETTINGS\" ja \"NPAPREGDESC\" sisällöt.", "Tiedonsiirto tiedostosta");
                 }
                 else {
+                    this.ykTxn.Rollback();
                     MessageBox.Show("Määräysten poistossa tapahtui virhe. Ei voida jatkaa.", "Tiedonsiirtovirhe");
                     return false;
                 }
 
                 if (!this.InsertNPAPREGSETTINGS(libId)) {
+                    this.ykTxn.Rollback();
                     // Virhe tallennuksessa
                     MessageBox.Show("Määräysten tallennuksessa tapahtui virhe. Ei voida jatkaa.", "Tiedonsiirtovirhe");
                     return false;
                 }
                 if (!this.InsertNPAPREGDESC(libId)) {
+                    this.ykTxn.Rollback();
                     // Virhe tallennuksessa
                     MessageBox.Show("Määräysten tallennuksessa tapahtui virhe. Ei voida jatkaa.", "Tiedonsiirtovirhe");
                     return false;
                 }
+                this.ykTxn.Commit();
                 return true;
             }
             return false;
@@ -1449,6 +1456,7 @@ namespace RegulationEditor {
             OracleCommand cmd5;
             try {
                 cmd5 = new OracleCommand(sql, this.oConnection);
+                cmd5.Transaction = this.ykTxn;
                 cmd5.ExecuteNonQuery();
                 cmd5.Dispose();
             }
@@ -1469,6 +1477,7 @@ namespace RegulationEditor {
             OracleCommand cmd;
             try {
                 cmd = new OracleCommand(sql, this.oConnection);
+                cmd.Transaction = this.ykTxn;
                 cmd.ExecuteNonQuery();
                 cmd.Dispose();
             }
@@ -1493,6 +1502,7 @@ namespace RegulationEditor {
                       ":pLibId, :pCode, :pLayer, :pType, :pSize, :pMapType, :pLegendType, :pTextParams, :pText, :pShortcut, :pTruncate) ";
                 try {
                     cmd7 = new OracleCommand(sql, this.oConnection);
+                    cmd7.Transaction = this.ykTxn;
                     cmd7.Parameters.AddWithValue("pLibId", libId);
                     cmd7.Parameters.AddWithValue("pCode", transYkDs.Tables["NPAPREGSETTINGS"].Rows[i].ItemArray[1].ToString());
                     cmd7.Parameters.AddWithValue("pLayer", transYkDs.Tables["NPAPREGSETTINGS"].Rows[i].ItemArray[2].ToString());
@@ -1532,6 +1542,7 @@ namespace RegulationEditor {
                 ") VALUES(:pLibId, :pCode, :pLang, :pRowNum, :pRow) ";
                 try {
                     cmdnpapdesc = new OracleCommand(sql, this.oConnection);
+                    cmdnpapdesc.Transaction = this.ykTxn;
                     cmdnpapdesc.Parameters.AddWithValue("pLibId", libId);
                     cmdnpapdesc.Parameters.AddWithValue("pCode", transYkDs.Tables["NPAPREGDESC"].Rows[i].ItemArray[1].ToString());
                     cmdnpapdesc.Parameters.AddWithValue("pLang", text);
