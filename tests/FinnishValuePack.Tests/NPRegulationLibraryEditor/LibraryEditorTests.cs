@@ -226,6 +226,30 @@ namespace FinnishValuePack.Tests.NPRegulationLibraryEditor
         }
 
         [Fact]
+        public void DeleteFromTheContextMenuOfACategoryDeletesNothing()
+        {
+            if (RunElsewhere()) return;
+            Start();
+            Select("Y_201");
+            TreeView tree = Get<TreeView>("tvRegulations");
+            tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Määräykset");   // as a right click on it does
+            Get<ToolStripMenuItem>("toolStrippiItemDelete").PerformClick();
+            Assert.Equal(new[] { "Y_201" }, Rows("SELECT REGCODE FROM NPAPREGSETTINGS WHERE REGCODE = 'Y_201'"));
+            Assert.Contains(tree.Nodes[0].Nodes.Cast<TreeNode>(), n => n.Text == "Määräykset");
+        }
+
+        [Fact]
+        public void RegulationWithAMapTypeMissingFromTheTypesIsShownWithNoneChosen()
+        {
+            if (RunElsewhere()) return;
+            Run("UPDATE NPAPREGSETTINGS SET REGMAPTYPE = 9 WHERE REGCODE = 'Y_401'");
+            Start();
+            Select("Y_401");
+            Assert.Null(Get<ComboBoxEdit>("cmbEditLisakoodi").SelectedItem);
+            Assert.Equal("1: Viiva", Get<ComboBoxEdit>("cmbEditPiirtokuvaus").SelectedItem);
+        }
+
+        [Fact]
         public void NewLibraryTakesTheNextIdButANameWithASlashIsRefused()
         {
             if (RunElsewhere()) return;
@@ -299,6 +323,19 @@ namespace FinnishValuePack.Tests.NPRegulationLibraryEditor
             Assert.Equal(4, Rows("SELECT REGCODE FROM NPAPREGDESC WHERE REGLIBID = 2").Count);
             Assert.Equal(new[] { "Y_001", "Y_402" }, form.Regus.Select(r => r.Koodi));
             Assert.Contains("<REGCODE>Y_201</REGCODE>", File.ReadAllText(Directory.GetFiles(dir, "*-NpAp-YK-backup.xml").Single()));
+        }
+
+        [Fact]
+        public void XmlImportOfAllThatFailsLeavesTheLibraryAsItWas()
+        {
+            if (RunElsewhere()) return;
+            Start();
+            dialogs.FileName = Path.Combine(dir, "tuonti.xml");
+            File.WriteAllText(dialogs.FileName, File.ReadAllText(Path.Combine(TestDatabase.RepoRoot, "tests/FinnishValuePack.Tests/NPRegulationLibraryEditor/Data/tuonti.xml"))
+                .Replace("Riktgivande cykelled.", new string('x', 91)));   // a row longer than the column
+            Click("menuItemToolsTransImportAll");
+            Assert.Equal(new[] { "Y_001", "Y_002", "Y_101", "Y_201", "Y_401" }, Rows("SELECT REGCODE FROM NPAPREGSETTINGS WHERE REGLIBID = 2 ORDER BY 1"));
+            Assert.Equal(12, Rows("SELECT REGCODE FROM NPAPREGDESC WHERE REGLIBID = 2").Count);
         }
 
         [Fact]
