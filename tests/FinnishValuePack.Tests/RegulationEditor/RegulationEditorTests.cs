@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using FinnishValuePack.Tests.Database;
@@ -223,6 +224,33 @@ namespace FinnishValuePack.Tests.RegulationEditor
             Assert.Contains("Muuttuneita määräyksiä: 1 kpl.\r\nTietokannassa päivitettiin seuraavia määräyksiä:\r\n\r\nA_120",
                 File.ReadAllText(Path.Combine(dir, "tuonti.txt")));
             Assert.Contains("Korttelin, korttelinosan ja alueen raja.", File.ReadAllText(Directory.GetFiles(dir, "*-NpAp-AK-backup.xml").Single()));
+        }
+
+        [Fact]
+        public void XmlImportOfChangedRegulationsDeletesTheRowsOfALanguageTheFileLacks()
+        {
+            if (RunElsewhere()) return;
+            Start();
+            string xml = Regex.Replace(Export(), @"<VidkaSeli>(?:(?!</VidkaSeli>).)*Kvarters-, kvartersdels- och områdesgräns\.(?:(?!</VidkaSeli>).)*</VidkaSeli>",
+                "", RegexOptions.Singleline);
+            dialogs.FileName = Path.Combine(dir, "tuonti.xml");
+            File.WriteAllText(dialogs.FileName, xml);
+            Click("menuIteToolsTransImportNewAndChanged");
+            Assert.Equal(new[] { "FIN" }, Rows("SELECT LANG FROM VIDKASELI WHERE KOODI = 'A_120'"));
+            Assert.Contains("Tietokannassa päivitettiin seuraavia määräyksiä:\r\n\r\nA_120", File.ReadAllText(Path.Combine(dir, "tuonti.txt")));
+        }
+
+        [Fact]
+        public void XmlImportOfAllRegulationsThatFailsLeavesTheTablesAsTheyWere()
+        {
+            if (RunElsewhere()) return;
+            Start();
+            string xml = Export();
+            AddRegulation("A_150-1");
+            File.WriteAllText(dialogs.FileName, xml.Replace("Exploateringstal.", new string('x', 91)));   // a row longer than the column
+            Click("menuIteToolsTransImportAll");
+            Assert.Equal(11, Rows("SELECT KOODI FROM VIDKASELI").Count);
+            Assert.Equal(new[] { "A_001", "A_002", "A_120", "A_150", "A_150-1" }, Rows("SELECT KOODI FROM VIDKATYPE ORDER BY KOODI"));
         }
 
         [Fact]
