@@ -831,7 +831,7 @@ namespace AreaPlanningDatabase
                             for (int i = 0; i < hatch.NumberOfLoops; i++)
                             {
                                 HatchLoop loop = hatch.GetLoopAt(i);
-                                if (loop.LoopType == (HatchLoopTypes.Polyline))
+                                if ((loop.LoopType & HatchLoopTypes.Polyline) != 0)
                                 {
                                     foreach (BulgeVertex vertex in loop.Polyline)
                                     {
@@ -839,7 +839,7 @@ namespace AreaPlanningDatabase
                                         break;
                                     }
                                 }
-                                else if(loop.LoopType == (HatchLoopTypes.Default))
+                                else if(loop.LoopType == HatchLoopTypes.Default || (loop.LoopType & (HatchLoopTypes.External | HatchLoopTypes.Outermost)) != 0)
                                 {
                                     foreach (Curve2d item in loop.Curves)
                                     {
