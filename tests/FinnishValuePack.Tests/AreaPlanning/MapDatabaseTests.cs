@@ -49,6 +49,38 @@ namespace FinnishValuePack.Tests.AreaPlanning
         }
 
         [Fact]
+        public void WithoutTheLayerMappingFileThePublishedMapStaysAsItWas()
+        {
+            ApDb.Create("AP_MAPNOMAP", User);
+            var run = ApDb.Folder("kartta.dwg").Run(ApDb.Script(new[] { "registry DbConnectString AP_MAPNOMAP", "open kartta.dwg" }, ApDb.Logon(User),
+                new[] { "answer all", "command MILEREXApPublishMap" }));
+            Assert.Equal(8, ApDb.Rows("AP_MAPNOMAP", User, Rows).Count);
+            Directory.CreateDirectory(Path.Combine(run.Dir, "tyhja"));
+            run.File("vidtasot.txt", ""); // the layer descriptions in My Documents; the installation (RootDirectory) has no mapping file
+            run.Run(ApDb.Script(new[] { "registry DbConnectString AP_MAPNOMAP", "registry RootDirectory " + Path.Combine(run.Dir, "tyhja"), "open kartta.dwg" },
+                ApDb.Logon(User), new[] { "answer all", "click OK", "click OK", "command MILEREXApPublishMap" }));
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Contains("[dialogi Ohjaustiedoston luku ei onnistunut.]", run.Output);
+            Assert.Contains("[dialogi Kartan julkaisu] Karttaa ei talletettu.", run.Output);
+            Assert.Equal(8, ApDb.Rows("AP_MAPNOMAP", User, Rows).Count);
+        }
+
+        [Fact]
+        public void ADeleteTheDatabaseRefusesLeavesThePublishedMapAsItWas()
+        {
+            ApDb.Create("AP_MAPNODEL", User, "INSERT INTO NPMJRAKENNUS (BATCHID, MAPID) VALUES ('kartta.dwg', 'kartta.dwg_0');" +
+                "INSERT INTO NPMJTIE (BATCHID, MAPID) VALUES ('kartta.dwg', 'kartta.dwg_0');REVOKE DELETE ON NPMJRAKENNUS FROM " + User);
+            // only the road is chosen: the building rows of the earlier publishing are to go, which the database refuses
+            var run = ApDb.Folder("kartta.dwg").Run(ApDb.Script(new[] { "registry DbConnectString AP_MAPNODEL", "open kartta.dwg" }, ApDb.Logon(User),
+                new[] { "answer 102", "click OK", "command MILEREXApPublishMap" }));
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.DoesNotContain("; virhe komennossa", run.Output);
+            Assert.Contains("[dialogi Kartan julkaisu] Karttaa ei talletettu.", run.Output);
+            Assert.Equal(new[] { "NPMJRAKENNUS|kartta.dwg_0|", "NPMJTIE|kartta.dwg_0|" },
+                ApDb.Rows("AP_MAPNODEL", User, "SELECT 'NPMJRAKENNUS', MAPID, ACADLAYER FROM NPMJRAKENNUS UNION ALL SELECT 'NPMJTIE', MAPID, ACADLAYER FROM NPMJTIE ORDER BY 1"));
+        }
+
+        [Fact]
         public void AnObjectsGeometryGoesIntoTheColumnTheUserNames()
         {
             ApDb.Create("AP_GEOM", User, "INSERT INTO NPMJMAPS (BATCHID) VALUES ('kartta.dwg')");

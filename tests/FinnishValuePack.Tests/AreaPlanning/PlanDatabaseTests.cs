@@ -192,6 +192,39 @@ namespace FinnishValuePack.Tests.AreaPlanning
             Assert.True(run.ExitCode == 0, run.Output);
             Assert.Equal(new[] { "301|282723" }, ApDb.Rows("AP_LONG", User, "SELECT ST_NPoints(ST_CurveToLine(PLANBOUNDARY)), round(ST_Area(PLANBOUNDARY)) FROM NPAPPLANP"));
         }
+
+        [Fact]
+        public void AClosedLineOfHundredsOfPointsKeepsItsClosingSegmentWhenItIsSplit()
+        {
+            ApDb.Create("AP_SPLIT", User);
+            var line = new StringBuilder("BlockTableRecord Name=\"*Model_Space\"\n  Polyline Handle=300 Closed=1 Layer=\"K01102T__A_120\"\n");
+            for (int i = 0; i < 300; i++)
+                line.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "    V {0:F3},{1:F3} 0\n",
+                    250 + 50 * System.Math.Cos(2 * System.Math.PI * i / 300), 300 + 50 * System.Math.Sin(2 * System.Math.PI * i / 300));
+            var run = ApDb.Folder("kaava.dwg", line.ToString()).Run(ApDb.Script(Publish("AP_SPLIT", "300"), new[] { "command MILEREXApPublishPlan" }));
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Equal(new[] { "2|314.2" }, ApDb.Rows("AP_SPLIT", User, "SELECT COUNT(*), round(SUM(ST_Length(LINEGEOMETRY))::numeric, 1) FROM NPAPLINEP"));
+        }
+
+        [Fact]
+        public void ASolidOfFourCornersIsSavedWithAllFour()
+        {
+            ApDb.Create("AP_SOLID", User);
+            var run = ApDb.Folder("kaava.dwg", "BlockTableRecord Name=\"*Model_Space\"\n  Solid Handle=300 P0=180,260,0 P1=190,260,0 P2=180,270,0 P3=190,270,0 Layer=\"K01503T__A_520\"\n")
+                .Run(ApDb.Script(Publish("AP_SOLID", "300"), new[] { "command MILEREXApPublishPlan" }));
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Equal(new[] { "POLYGON((180 260,190 260,190 270,180 270,180 260))" }, ApDb.Rows("AP_SOLID", User, "SELECT ST_AsText(PGGEOMETRY) FROM NPAPDECOPG"));
+        }
+
+        [Fact]
+        public void ALineOnALayerOfTenCharactersIsPublished()
+        {
+            ApDb.Create("AP_LAYER10", User);
+            var run = ApDb.Folder("kaava.dwg", "LayerTableRecord Name=\"K01102T__A\"\nBlockTableRecord Name=\"*Model_Space\"\n  Polyline Handle=300 Layer=\"K01102T__A\"\n" +
+                "    V 20,300 0\n    V 80,300 0\n").Run(ApDb.Script(Publish("AP_LAYER10", "300"), new[] { "command MILEREXApPublishPlan" }));
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Equal(new[] { "LINESTRING(20 300,80 300)" }, ApDb.Rows("AP_LAYER10", User, "SELECT ST_AsText(LINEGEOMETRY) FROM NPAPLINEP"));
+        }
         [Fact]
         public void EveryClosedBorderWithOneInfoBlockInsideIsPublished()
         {
