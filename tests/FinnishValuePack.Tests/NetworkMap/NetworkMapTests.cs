@@ -120,5 +120,25 @@ namespace FinnishValuePack.Tests.NetworkMap
             Assert.Contains("Layer=\"VJOHTOT_KR\" Color=256 Visible=1\n    V 25496040,6672000 0\n    V 25496040,6672030 0\n", o);
             Assert.Contains("Layer=\"JJOHTO_KR\" Color=256 Visible=1\n    V 25496000,6671980 0\n", o);
         }
+
+        [Fact]
+        public void AMissingInstallationFileIsReportedAndTheNetworkStillDrawn()
+        {
+            var run = new HostRun();
+            string kurecad = Path.Combine(run.Dir, "asennus", "base", "kurecad");
+            foreach (string file in Directory.GetFiles(KureCad, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(kurecad, file.Substring(KureCad.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            File.Delete(Path.Combine(kurecad, "db", "matmerk.txt")); // the material markings
+            run.Run("support " + kurecad, "registry DbConnectString KUREMAP", "registry RootDirectory " + Path.Combine(run.Dir, "asennus"),
+                "click OK", "field textBoxPasswd kure", "click buttonConnect", "lisp (kr_drawfromdb '(\"V100\") nil '(\"0\" \"0\" \"0\" \"0\" \"1\" \"0\" \"0\") nil 1.0)", "dump");
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Contains("[dialogi Error opening file " + Path.Combine(kurecad, "db", "matmerk.txt") + ".]", run.Output);
+            Assert.Contains("nil 1.0)\nT\n", run.Output);
+            Assert.Contains("Layer=\"VJOHTO_KR\" Color=256 Visible=1\n    V 25496000,6672000 0\n", run.Output);
+        }
     }
 }
