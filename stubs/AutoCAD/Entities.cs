@@ -63,6 +63,31 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual Point3d StartPoint { get; set; }
         public virtual Point3d EndPoint { get; set; }
         public virtual bool Closed { get; set; }
+        internal virtual IEnumerable<Point3d> PlanePoints => new[] { StartPoint, EndPoint };
+        /// <summary>The plane of the points (Newell's normal, through their mean); null when they leave it.</summary>
+        internal virtual Plane PlaneOrNull()
+        {
+            var ps = PlanePoints.ToList();
+            var c = new Point3d(ps.Average(p => p.X), ps.Average(p => p.Y), ps.Average(p => p.Z));
+            double x = 0, y = 0, z = 0;
+            for (int i = 0; i < ps.Count; i++)
+            {
+                Vector3d a = ps[i] - c, b = ps[(i + 1) % ps.Count] - c;
+                x += (a.Y - b.Y) * (a.Z + b.Z); y += (a.Z - b.Z) * (a.X + b.X); z += (a.X - b.X) * (a.Y + b.Y);
+            }
+            var n = z < 0 ? new Vector3d(-x, -y, -z) : new Vector3d(x, y, z); // upwards, as AutoCAD gives a curve in the XY plane
+            if (n.Length == 0) // a line or one point: the plane through it nearest to horizontal
+            {
+                var d = ps[ps.Count - 1] - ps[0];
+                n = d.CrossProduct(Vector3d.ZAxis).CrossProduct(d);
+                return new Plane(c, n.Length == 0 ? (d.Length == 0 ? Vector3d.ZAxis : Vector3d.XAxis) : n);
+            }
+            var plane = new Plane(c, n);
+            double size = Math.Max(1, ps.Max(p => p.DistanceTo(c)));
+            return ps.All(p => plane.DistanceTo(p) <= 1e-9 * size) ? plane : null;
+        }
+        public bool IsPlanar => PlaneOrNull() != null;
+        public Plane GetPlane() => PlaneOrNull() ?? throw new Exception(ErrorStatus.NotApplicable, "non-planar entity");
     }
 
     public class Line : Curve
@@ -107,6 +132,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override Point3d EndPoint { get => GetPoint3dAt(verts.Count - 1); set => SetPointAt(verts.Count - 1, value.Convert2d()); }
         int Check(int i) { if (i < 0 || i >= verts.Count) throw new Exception(ErrorStatus.InvalidIndex); return i; }
         public bool Plinegen { get; set; }
+        internal override Plane PlaneOrNull() => new Plane(new Point3d(0, 0, Elevation), Vector3d.ZAxis);
 
         int Segments => verts.Count < 2 ? 0 : Closed ? verts.Count : verts.Count - 1;
         void StraightOnly() { if (verts.Any(v => v.Bulge != 0)) throw new Exception(ErrorStatus.NotApplicable, "arc segments"); }
@@ -261,6 +287,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override Point3d StartPoint { get => Vertices.First().Position; set => Vertices.First().Position = value; }
         public override Point3d EndPoint { get => Vertices.Last().Position; set => Vertices.Last().Position = value; }
         public override void TransformBy(Matrix3d m) { foreach (var v in Vertices) v.Position = v.Position.TransformBy(m); }
+        internal override IEnumerable<Point3d> PlanePoints => Vertices.Select(v => v.Position);
     }
 
     public class DoubleCollection : List<double> { }

@@ -47,6 +47,7 @@ namespace Autodesk.AutoCAD.Geometry
         public Point3d Add(Vector3d v) => this + v;
         public Point3d Subtract(Vector3d v) => this - v;
         public Point2d Convert2d() => new Point2d(X, Y);
+        public Vector3d GetAsVector() => new Vector3d(X, Y, Z);
         public bool IsEqualTo(Point3d p) => IsEqualTo(p, Tolerance.Global);
         public bool IsEqualTo(Point3d p, Tolerance t) => DistanceTo(p) <= t.EqualPoint;
         public Point3d TransformBy(Matrix3d m) => m.Apply(this, 1);

@@ -58,5 +58,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 .Select(l => { var vs = new BulgeVertexCollection(); vs.AddRange(CurveMath.Transform(l.Polyline, m)); return new HatchLoop(l.LoopType, vs); }).ToList();
         }
         public double PatternScale { get; set; } = 1;
+        public Autodesk.AutoCAD.Geometry.Vector3d Normal { get; set; } = Autodesk.AutoCAD.Geometry.Vector3d.ZAxis;
+        public double Elevation { get; set; }
     }
 }

@@ -12,6 +12,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Vector3d Normal { get; set; } = new Vector3d(0, 0, 1);
         public double Radius { get; set; }
         public override void TransformBy(Matrix3d m) { Radius *= Vector3d.XAxis.TransformBy(m).Length; Center = Center.TransformBy(m); Normal = Normal.TransformBy(m).GetNormal(); }
+        internal override Plane PlaneOrNull() => new Plane(Center, Normal);
     }
 
     public class Arc : Curve
@@ -25,6 +26,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         Point3d At(double a) => new Point3d(Center.X + Radius * Math.Cos(a), Center.Y + Radius * Math.Sin(a), Center.Z);
         public override Point3d StartPoint { get => At(StartAngle); set { } }
         public override Point3d EndPoint { get => At(EndAngle); set { } }
+        internal override Plane PlaneOrNull() => new Plane(Center, Vector3d.ZAxis);
         public override void TransformBy(Matrix3d m)
         {
             var s = StartPoint.TransformBy(m); var e = EndPoint.TransformBy(m);
