@@ -1539,7 +1539,7 @@ namespace Cyvovo.Beldalio.SolteVel
 
                     DataTable coordTable = general.getDataFromDb.SelectDataTable(tmpQuery);
 
-                    if (coordTable != null)
+                    if (coordTable != null && coordTable.Rows.Count > 0)
                     {
                         SR.Alength = 0.0;
                         SR.Blength = 0.0;
