@@ -57,5 +57,34 @@ namespace FinnishValuePack.Tests.GarnotroBase
             Assert.Contains("ORA-00942", run.Output);
             Assert.EndsWith("(vid_sql 0 '((\"1001 SELECT count(*) FROM kohde\")))\n(((\"3\")))\n", run.Output);
         }
+
+        [Fact]
+        public void VidSqlGivesAnEmptyValueAsNilInTheModeWithoutNilConversion()
+        {
+            var run = Run("G010CN", "lisp (checkdbs \"fvp_garno\" \"Salasana1\" \"G010CN\")",
+                "lisp (vid_sql 0 '((\"2000 CREATE TABLE kohde (tunnus varchar(10), pvm date)\") (\"2000 INSERT INTO kohde VALUES ('K1', NULL)\")))",
+                "lisp (vid_sql 8 '((\"1001 SELECT tunnus, pvm FROM kohde\")))");
+            Assert.EndsWith("(vid_sql 8 '((\"1001 SELECT tunnus, pvm FROM kohde\")))\n(((\"K1\" nil)))\n", run.Output);
+        }
+
+        [Fact]
+        public void VidSqlPutsEverySavedValueInItsPlace()
+        {
+            var run = Run("G010CS", "lisp (checkdbs \"fvp_garno\" \"Salasana1\" \"G010CS\")",
+                "lisp (vid_sql 0 '((\"2000 CREATE TABLE kohde (tunnus varchar(10))\") (\"2000 INSERT INTO kohde VALUES ('K1')\") (\"2000 INSERT INTO kohde VALUES ('L2')\")))",
+                "lisp (vid_sql 0 '((\"1101 SELECT min(tunnus) FROM kohde\") (\"1201 SELECT max(tunnus) FROM kohde\") (\"2000 INSERT INTO kohde VALUES ('#1#2')\") (\"1002 SELECT tunnus FROM kohde ORDER BY tunnus\")))");
+            Assert.Contains("((\"K1\") (\"K1L2\") (\"L2\"))", run.Output);
+        }
+
+        [Fact]
+        public void VidSqlKeepsNothingOfAListStoppedAtABreak()
+        {
+            var run = Run("G010CB", "lisp (checkdbs \"fvp_garno\" \"Salasana1\" \"G010CB\")",
+                "lisp (vid_sql 0 '((\"2000 CREATE TABLE kohde (tunnus varchar(10))\")))",
+                "lisp (vid_sql 0 '((\"2000 INSERT INTO kohde VALUES ('K1')\") (\"-1 Keskeytetty\")))",
+                "lisp (vid_sql 0 '((\"1001 SELECT count(*) FROM kohde\")))");
+            Assert.Contains("Keskeytetty", run.Output);
+            Assert.EndsWith("(vid_sql 0 '((\"1001 SELECT count(*) FROM kohde\")))\n(((\"0\")))\n", run.Output);
+        }
     }
 }

@@ -7,11 +7,12 @@ namespace FinnishValuePack.Tests.GarnotroBase
     /// <summary>The drawing LISP functions of GARNOTRO.Base (VID.cs) through the host runner.</summary>
     public class DrawingFunctionTests
     {
-        // A1 in the XY plane, A2 five units above it, A3 a polyline with an arc bulging out at x = 20.
+        // A1 in the XY plane, A2 five units above it, A3 a polyline with an arc bulging out at x = 20, A4 a closed one closing with an arc.
         const string Drawing = "ACSTANDIN-DWG 1\nLayerTableRecord Name=\"TIE\" Description=\"Tien keskilinja\"\nLayerTableRecord Name=\"RAJA\"\n" +
             "BlockTableRecord Name=\"*Model_Space\"\n  Line Handle=A1 Layer=\"TIE\" StartPoint=0,0,0 EndPoint=10,10,0\n" +
             "  Line Handle=A2 Layer=\"RAJA\" StartPoint=0,10,5 EndPoint=4,6,5\n  Polyline Handle=A3 Layer=\"RAJA\"\n" +
-            "    V 0,5 0\n    V 20,5 0.5\n    V 20,8 0\n    V 0,8 0\n";
+            "    V 0,5 0\n    V 20,5 0.5\n    V 20,8 0\n    V 0,8 0\n" +
+            "  Polyline Handle=A4 Layer=\"RAJA\" Closed=1\n    V 0,0 0\n    V 10,0 0\n    V 10,5 0.5\n";
 
         static HostRun Run(params string[] script)
         {
@@ -44,6 +45,14 @@ namespace FinnishValuePack.Tests.GarnotroBase
             Assert.Contains("Entity is not polyline.", run.Output);
             Assert.Contains("Handle=A3 ", run.Output);
             Assert.Contains("\n    V 0,8 0\n    V 20,8 -0.5\n    V 20,5 0\n    V 0,5 0\n", run.Output);
+        }
+
+        [Fact]
+        public void AdsGlrevpKeepsTheArcOfTheClosingSegment()
+        {
+            var run = Run("lisp (ads_glrevp (handent \"A4\"))", "dump");
+            Assert.Contains("(ads_glrevp (handent \"A4\"))\n1\n", run.Output);
+            Assert.Contains("\n    V 10,5 0\n    V 10,0 0\n    V 0,0 -0.5\n", run.Output);
         }
 
         [Fact]
