@@ -63,6 +63,20 @@ namespace FinnishValuePack.Tests.Drawing
         }
 
         [Fact]
+        public void RendererHatchesAFilledPolylineAtItsHeight()
+        {
+            LV.PolyLine box = new LV.PolyLine();
+            foreach (var p in new[] { new LV.Point3d(0, 0, 12.5), new LV.Point3d(1, 0, 12.5), new LV.Point3d(1, -3, 12.5) })
+                box.Append(p);
+            box.MakeClosed();
+            RenderSettings fill = new RenderSettings { Layer = "G017T", UseZForElevation = true, FillMode = RenderSettings.FillModeType.GARNOTRO_FILLMODE_SOLID };
+            ObjectId pl = di.Renderer.Draw(box, fill);
+
+            Assert.Equal(12.5, Open<Polyline>(pl).Elevation);
+            Assert.Equal(12.5, Open<Hatch>(pl.HatchId).Elevation);
+        }
+
+        [Fact]
         public void InsertBlockReadsTheSymbolDrawingAndFillsItsAttributes()
         {
             string dir = Path.Combine(Path.GetTempPath(), "fvp-draw-" + Guid.NewGuid().ToString("N"));
