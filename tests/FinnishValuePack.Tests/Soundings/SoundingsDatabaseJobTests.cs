@@ -68,6 +68,17 @@ namespace FinnishValuePack.Tests.Soundings
         }
 
         [Fact]
+        public void MapRectangleTakesTheEarlierCornersOnEnter()
+        {
+            string dump = Job("answer 385090,6672090", "answer 385110,6672110", "field comboBoxMapProjects P*", "click buttonMapRectangle",
+                "answer 22", "click buttonMapPolyline", "answer", "answer", "click buttonMapRectangle", "click buttonMapOK", "lisp (SolteVelMap17)");
+
+            Assert.Contains("(SolteVelMap17)\n1", dump);
+            Drawn(dump, "BlockReference", "385100,6672100,13", "G017..T");
+            Assert.DoesNotContain("Position=385010,6672010", dump); // inside 22 only
+        }
+
+        [Fact]
         public void Diagrams2MapDrawsTheDiagramsOfThePickedSymbolsOfTheProjectAtTheirSoundings()
         {
             string dump = Job("answer 22", "field comboBoxMapProjects P*", "click buttonMapPolyline", "click buttonMapOK", "lisp (SolteVelMap17)",
