@@ -97,8 +97,11 @@ namespace Cyvovo.Beldalio.KuntaGml
                 location.Name != XmlTagAreaLocations)
                 return locationGeoms;
 
-            foreach (XmlElement locationChild in location.ChildNodes)
+            foreach (XmlNode n in location.ChildNodes)
             {
+                XmlElement locationChild = n as XmlElement;
+                if (locationChild == null)
+                    continue;
                 switch (locationChild.Name)
                 {
                     case "gml:Point":
