@@ -73,6 +73,18 @@ namespace FinnishValuePack.Tests.KuntaGml
         }
 
         [Fact]
+        public void AreaPlanImportDrawsAFeatureWithACommentInItsLocation()
+        {
+            var run = new HostRun();
+            CopyGml(run, "asemakaava.gml", "Kaava/asemakaava.xsd");
+            run.File("asemakaava.gml", run.Read("asemakaava.gml").Replace("<akaava:sijainti>\n", "<akaava:sijainti>\n        <!-- korttelialueen rajat -->\n"));
+            run.Run(ImportScript("asemakaava.gml", "MILEREX_KuntaGmlAreaPlanImport").Concat(new[] { "dump" }).ToArray());
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Matches("Polyline [^\n]*Layer=\"K00110KORTTEL_110\"[^\n]*\n    V 385010,6672010 0\n", run.Output);
+            Assert.Contains("Tuotiin 6 Karttakohdetta", run.Read("tuonti.log"));
+        }
+
+        [Fact]
         public void AreaPlanExportWritesTheImportedFeaturesBackWithThePlanOrderOfTheirPeUrl()
         {
             var run = new HostRun();
@@ -122,6 +134,18 @@ namespace FinnishValuePack.Tests.KuntaGml
         }
 
         [Fact]
+        public void MapImportDrawsAFeatureWithACommentAmongItsLocations()
+        {
+            var run = new HostRun();
+            CopyGml(run, "kantakartta.gml", "Kartta/kantakartta.xsd");
+            run.File("kantakartta.gml", run.Read("kantakartta.gml").Replace("<kanta:sijainnit>\n", "<kanta:sijainnit>\n        <!-- rakennuksen alue -->\n"));
+            run.Run(ImportScript("kantakartta.gml", "MILEREX_KuntaGmlMapImport").Concat(new[] { "dump" }).ToArray());
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Matches("Polyline [^\n]*Layer=\"M02110ASUIN\"[^\n]*\n    V 385010,6672010 0\n", run.Output);
+            Assert.Contains("Tuotiin 6 Karttakohdetta", run.Read("tuonti.log"));
+        }
+
+        [Fact]
         public void SchemaExportWritesTheBinaryOfTheSchemaAndTheInstalledBinariesMatchTheirSchemas()
         {
             var run = new HostRun();
@@ -135,6 +159,20 @@ namespace FinnishValuePack.Tests.KuntaGml
             string[] messages = run.Output.Split('\n').Where(l => l.StartsWith("[dialogi ] ")).Select(l => l.Substring(11)).ToArray();
             Assert.Equal(new[] { "Export successful!", "Binary OK", "Binary OK", "Binary OK", "Binary doesn't match the schema file" }, messages);
             Assert.True(new FileInfo(Path.Combine(run.Dir, "uusi.bin")).Length > 1000);
+        }
+
+        [Fact]
+        public void SchemaExportWritesTheBinaryOfASchemaWhoseTypeContainsItself()
+        {
+            var run = new HostRun();
+            run.File("osat.xsd", "<schema xmlns=\"http://www.w3.org/2001/XMLSchema\" xmlns:osa=\"http://www.example.fi/osat\" "
+                + "targetNamespace=\"http://www.example.fi/osat\" elementFormDefault=\"qualified\">\n  <element name=\"Kokoonpano\" type=\"osa:KokoonpanoType\"/>\n"
+                + "  <complexType name=\"KokoonpanoType\"><sequence><element name=\"nimi\" type=\"string\"/>"
+                + "<element name=\"osa\" type=\"osa:KokoonpanoType\" minOccurs=\"0\" maxOccurs=\"unbounded\"/></sequence></complexType>\n</schema>\n");
+            run.Run("field textBoxXmlFileName osat.xsd", "field textBoxBinaryFile osat.bin", "click button1", "click OK", "click buttonCancel", "lisp (MILEREX_KuntaGmlSchemaExport)");
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Contains("[dialogi ] Export successful!", run.Output);
+            Assert.True(File.Exists(Path.Combine(run.Dir, "osat.bin")));
         }
 
         [Fact]
