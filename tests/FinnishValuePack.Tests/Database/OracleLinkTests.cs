@@ -40,5 +40,15 @@ namespace FinnishValuePack.Tests.Database
             Assert.Equal("Koe", table.Rows[0]["NIMI"]);
             Assert.Equal("X", link.SelectSingleValue("SELECT dummy FROM dual"));
         }
+
+        [Fact]
+        public void OracleLinkQueriedBeforeConnectShowsTheErrorAndGivesNoTable()
+        {
+            Messages messages = new Messages();
+            OracleLink link = new OracleLink(messages);
+
+            Assert.Null(link.SelectDataTable("SELECT dummy FROM dual"));
+            Assert.Equal("Error: Database connection is not created", messages.Shown[0]);
+        }
     }
 }
