@@ -1,3 +1,4 @@
+using System.Data.OracleClient;
 using System.IO;
 using System.Text.RegularExpressions;
 using FinnishValuePack.Tests.AcadHost;
@@ -179,6 +180,26 @@ namespace FinnishValuePack.Tests.Soundings
             Drawn(dump, "BlockReference", "1100,0,0", "G01763S", ".*Block=\"lomake3b\""); // the samples' laboratory sheet
             Assert.Contains("Position=1161,208.5,0 AlignmentPoint=1160,211.5,0 TextString=\"1/L151\"", dump);
             Assert.Matches("XData 1000 \"Lomakkeet\"\n *XData 1000 \"L00006\"", dump);
+        }
+
+        [Fact]
+        public void SheetsDrawTheGroundWaterSheetOfAPipeWithoutReadings()
+        {
+            // P3/16: a ground-water pipe in the sheet area 21 (outside the map area 22) with no readings yet.
+            using (OracleConnection conn = new OracleConnection("User Id=soltevel;Password=soltevel;Data Source=SD_JOBS"))
+            {
+                conn.Open();
+                foreach (string sql in new[] { "INSERT INTO PROJEKTI VALUES ('P3', 'Putki')",
+                    "INSERT INTO SIJAINTI (PROJEKTI, SNR, XKOORD, YKOORD, ZKOORD) VALUES ('P3', 16, 6672002, 385063, 12.2)",
+                    "INSERT INTO POHJAVESI (PROJEKTI, SNR, PTUNNUS, TUTKPVM, LAHDETYO, PUTKENYLAPKORKO, PUTKENALAPKORKO, SIIVILAOSANPIT) " +
+                    "VALUES ('P3', 16, 'VP16', DATE '2016-05-13', 'T300', 13.0, 7.0, 1.0)" })
+                    new OracleCommand(sql, conn).ExecuteNonQuery();
+            }
+
+            string dump = Job("answer 21", "answer 0,0", "field comboBoxProjects P3", "click buttonSheetPolyArc", "click buttonOK", "lisp (SolteVelSheets17)");
+
+            Assert.DoesNotContain("-diagrammi tietoineen puutteellinen", dump);
+            Drawn(dump, "BlockReference", "-15,0,0", "G01762S", ".*Block=\"pohjavesib\"");
         }
 
         [Fact]
