@@ -95,6 +95,31 @@ namespace FinnishValuePack.Tests.StringLineEditor
         }
 
         [Fact]
+        public void StringsCleanupSplitsALineWhereItRunsOnTheMiddleOfALongSegmentOfAnother()
+        {
+            var run = new HostRun();
+            run.File("viivat.xml", Im("<Surfaces name=\"Tie\"><Surface name=\"P\"><SourceData><Breaklines>" +
+                Breakline("6", "127", "0 6 10 10 6 10 30 16 10") + Breakline("8", "127", "0 8 10 20 11 10 24 13 10 40 14 10") +
+                "</Breaklines></SourceData></Surface></Surfaces>"));
+            run.Run("answer viivat.xml", "command MILEREXImportStrings", "answer all", "field textBoxAccuracy 0.01", "click buttonOk", "command MILEREXStringsCleanup", "dump");
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Contains("Pituustaitteiden siivouksessa poistettu 0 viivaa, lisätty 1 viivaa, poistettu 2 pistettä 1 viivasta.", run.Output);
+            Assert.Matches("Layer=\"T00127_8\".*\n.*Position=8,0,10 .*\n.*Position=11,20,10 .*\n  Polyline3d .*\n.*Position=13,24,10 ", run.Output);
+        }
+
+        [Fact]
+        public void StringsCleanupReadsALineOnALayerWithTheCodeOnly()
+        {
+            var run = new HostRun();
+            run.File("sl.dwg", "ACSTANDIN-DWG 1\nLayerTableRecord Name=\"T00127\"\nLayerTableRecord Name=\"T00127_3.5\"\nBlockTableRecord Name=\"*Model_Space\"\n" +
+                "  Polyline3d Layer=\"T00127_3.5\"\n    PolylineVertex3d Position=3.5,0,10\n    PolylineVertex3d Position=3.5,10,10\n" +
+                "  Polyline3d Layer=\"T00127\"\n    PolylineVertex3d Position=3.5,0,10\n    PolylineVertex3d Position=3.5,10,10\n");
+            run.Run("open sl.dwg", "answer all", "field textBoxAccuracy 0.01", "click buttonOk", "command MILEREXStringsCleanup");
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Contains("Poistettiin 1 toisen kanssa samanlaista viivaa.", run.Output);
+        }
+
+        [Fact]
         public void EditInfraModelTurnsARailingIntoAFenceWithTheValuesGiven()
         {
             var run = RunOnRoad("answer tie.xml", "command MILEREXImportPlanFeatures",
@@ -117,6 +142,32 @@ namespace FinnishValuePack.Tests.StringLineEditor
             Assert.Contains("Handle=202 Position=2,2,10.2 ", run.Output);
             Assert.Contains("Line Handle=300 StartPoint=2.10526315789473", run.Output);
             Assert.Contains("Line Handle=310 StartPoint=20,20,12 ", run.Output);
+        }
+
+        [Fact]
+        public void ExtendLinesToSurfaceTrimsALineThatCrossesALaterFaceThoughItsExtensionMeetsAnEarlierOne()
+        {
+            var run = new HostRun();
+            run.File("ext.dwg", "ACSTANDIN-DWG 1\nBlockTableRecord Name=\"*Model_Space\"\n" +
+                "  Face Handle=100 P0=0,0,10 P1=0,10,10 P2=-10,0,30 P3=-10,0,30\n  Face Handle=101 P0=0,0,10 P1=10,0,11 P2=0,10,10 P3=0,10,10\n" +
+                "  Line Handle=300 StartPoint=2,2,12 EndPoint=6,2,9\n");
+            run.Run("open ext.dwg", "answer all", "answer all", "command MILEREXExtendLinesToSurface", "dump");
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Contains("Katkaistiin 1 viivaa, jatkettiin 0 viivaa.", run.Output);
+            Assert.Contains("Line Handle=300 StartPoint=2,2,12 EndPoint=4.117647058823529,2,10.4117647058", run.Output);
+        }
+
+        [Fact]
+        public void ExtendLinesToSurfaceLeavesALineJustOutsideTheFaces()
+        {
+            var run = new HostRun();
+            run.File("ext.dwg", "ACSTANDIN-DWG 1\nBlockTableRecord Name=\"*Model_Space\"\n" +
+                "  Face Handle=100 P0=10,0,11 P1=10,10,11 P2=0,10,10 P3=0,10,10\n" +
+                "  Line Handle=300 StartPoint=9.8,10.5,12 EndPoint=9.8,10.5,14\n");
+            run.Run("open ext.dwg", "answer all", "answer all", "command MILEREXExtendLinesToSurface", "dump");
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Contains("Katkaistiin 0 viivaa, jatkettiin 0 viivaa.", run.Output);
+            Assert.Contains("Line Handle=300 StartPoint=9.8,10.5,12 EndPoint=9.8,10.5,14", run.Output);
         }
 
         static string CrossSections(int[] stations = null, int[] midAt = null)
@@ -142,6 +193,32 @@ namespace FinnishValuePack.Tests.StringLineEditor
             Assert.True(run.ExitCode == 0, run.Output);
             Assert.Contains("Poistettu 1 taitepistettä 1 viivasta.", run.Output);
             Assert.DoesNotContain("Position=1.75,10,10.1", run.Output);
+        }
+
+        [Fact]
+        public void CrossSectionCleanupUnderFinnishSettingsTakesTheDefaultTolerance()
+        {
+            var run = new HostRun();
+            run.File("xs.dwg", CrossSections());
+            run.Run("culture fi-FI", "open xs.dwg", "answer all", "answer", "answer", "command MILEREXCrossSectionCleanup", "dump");
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Contains("Poistettu 1 taitepistettä 1 viivasta.", run.Output);
+        }
+
+        [Fact]
+        public void CrossSectionCleanupWithASingleRoadPointRemovesTheVertexOnTheLineOfItsNeighbours()
+        {
+            var text = "ACSTANDIN-DWG 1\nRegAppTableRecord Name=\"PI\"\nLayerTableRecord Name=\"M10090_P\"\nBlockTableRecord Name=\"*Model_Space\"\n  Polyline3d Layer=\"M10090_P\"\n";
+            foreach (var p in new[] { "-5 9.5 0", "-3.5 10 0", "0 10.2 9", "2 10.2 0", "3.5 10.05 0", "5 9.9 0" }.Select(p => p.Split(' ')))
+                text += "    PolylineVertex3d Position=" + p[0] + ",0," + p[1] + "\n      XData 1001 \"PI\"\n      XData 1040 " + p[2] +
+                        "\n      XData 1040 " + p[0] + "\n      XData 1040 0\n      XData 1040 0\n";
+            var run = new HostRun();
+            run.File("xs.dwg", text);
+            run.Run("open xs.dwg", "answer all", "answer", "answer", "command MILEREXCrossSectionCleanup", "dump");
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Contains("Poistettu 1 taitepistettä 1 viivasta.", run.Output);
+            Assert.Contains("Position=2,0,10.2 ", run.Output);
+            Assert.DoesNotContain("Position=3.5,0,10.05 ", run.Output);
         }
 
         [Fact]
@@ -201,6 +278,22 @@ namespace FinnishValuePack.Tests.StringLineEditor
             var x = XDocument.Load(Path.Combine(run.Dir, "tie_u.xml")).Root;
             Assert.Equal(new[] { "-3.5" }, x.Descendants(Lx + "Breakline").Select(b => (string)b.Attribute("name")));
             Assert.Equal(2, x.Descendants(Lx + "Definition").Count());
+        }
+
+        [Fact]
+        public void ExportStringsAsAlignmentsIntoAnExistingFileReplacesAnAlignmentOfTwoIrregularLines()
+        {
+            var run = new HostRun();
+            run.File("a.xml", Im("<Alignments name=\"Tie\"><Alignment name=\"vanha\"><CoordGeom><IrregularLine><PntList3D>100 1 10 110 1 10</PntList3D></IrregularLine>" +
+                "<IrregularLine><PntList3D>110 1 10 120 1 10</PntList3D></IrregularLine></CoordGeom></Alignment></Alignments>" +
+                "<Surfaces name=\"Tie\"><Surface name=\"Pinta1\"><SourceData><Breaklines>" + Breakline("-3.5", "122", "100 0 10 110 0 10.5 120 0 11") +
+                "</Breaklines></SourceData></Surface></Surfaces>"));
+            run.Run("answer a.xml", "command MILEREXImportStrings",
+                "field checkBoxNewFile 0", "field radioButtonAsAlignment 1", "field textBoxPlanFeaturesName", "field textBoxRoadwayName", "click buttonOk",
+                "answer a.xml", "answer all", "answer", "command MILEREXExportStrings");
+            Assert.True(run.ExitCode == 0, run.Output);
+            var x = XDocument.Load(Path.Combine(run.Dir, "a_u.xml")).Root;
+            Assert.Equal(new[] { "-3.5" }, x.Element(Lx + "Alignments").Elements(Lx + "Alignment").Select(a => (string)a.Attribute("name")));
         }
 
         [Fact]
