@@ -164,7 +164,7 @@ namespace Cyvovo.Beldalio.SolteVel.Common
 
 		public static bool Eq(double val1, double val2)
 		{
-			if(Math.Abs(val1 - val2) <= double.Epsilon)
+			if(Math.Abs(val1 - val2) <= Math.Max(double.Epsilon, Math.Max(Math.Abs(val1), Math.Abs(val2)) * 1E-12))
 				return true;
 			return false;
 		}
