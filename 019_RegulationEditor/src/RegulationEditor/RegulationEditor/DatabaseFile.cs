@@ -29,6 +29,7 @@ namespace RegulationEditor {
 
         // Connection:
         private OracleConnection oConnection;
+        private OracleTransaction ykTxn; // SaveNPAPREG: poistot ja lisäykset samassa transaktiossa
         private string connstring;
  
         // Xml DataSet painted to the "visual" part of the program:
@@ -126,7 +127,10 @@ namespace RegulationEditor {
                     }
                     xdoc.Save(saveFileDialogXml.FileName);
                 }
-                catch {}
+                catch (Exception x) {
+                    MessageBox.Show("Tiedoston tallennus ei onnistunut.\n\n" + x.Message, "Tietokannan tallennus");
+                    return false;
+                }
                 return true;
             }
             return false;
@@ -793,7 +797,7 @@ namespace RegulationEditor {
                 for (int i = compare.Length; i < x; i++) {
                     asemakaava[i].Delete();
                 }
-                this.StatsModifiedRegulation(asemakaava[0].KOODI);
+                this.StatsModifiedRegulation(code);
             }
             if (compare.Length != asemakaava.Length) { // Rivien määrä muuttui, luetaan taulut uudestaan.
                 compare = table1.Select("koodi = '" + code + "' and lang = '" + lang + "'", "rivino") as DataBaseDs.VidkaSeliRow[];
@@ -832,18 +836,22 @@ namespace RegulationEditor {
                     return false;   //muutetaan tietokantaa uudemmalla ohjelmaversiolla
                 }
 
+                OracleTransaction txn = this.oConnection.BeginTransaction();
                 string sql = "DELETE FROM VIDKATYPE";
                 OracleCommand cmd3;
                 try {
                     cmd3 = new OracleCommand(sql, this.oConnection);
+                    cmd3.Transaction = txn;
                     cmd3.ExecuteNonQuery();
                     cmd3.Dispose();
                 }
                 catch (OracleException ce) {
+                    txn.Rollback();
                     MessageBox.Show(ce.Message, "Virhe tietokannan alustuksessa");
                     return false;
                 }
                 catch (Exception e) {
+                    txn.Rollback();
                     MessageBox.Show(e.ToString(), "Virhe tietokannan alustuksessa");
                     return false;
                 }
@@ -854,14 +862,17 @@ namespace RegulationEditor {
                 OracleCommand cmd4;
                 try {
                     cmd4 = new OracleCommand(sql1, this.oConnection);
+                    cmd4.Transaction = txn;
                     cmd4.ExecuteNonQuery();
                     cmd4.Dispose();
                 }
                 catch (OracleException ce) {
+                    txn.Rollback();
                     MessageBox.Show(ce.Message, "Virhe tietokannan alustuksessa");
                     return false;
                 }
                 catch (Exception e) {
+                    txn.Rollback();
                     MessageBox.Show(e.ToString(), "Virhe tietokannan alustuksessa");
                     return false;
                 }
@@ -877,6 +888,7 @@ namespace RegulationEditor {
                         sql = "INSERT INTO VIDKASELI(LANG,KOODI,RIVINO,ARVO,RIVI,KATYPE) VALUES( :pLang, :pKoodi, :pRivino, :pArvo, :pRivi, :pKatype) ";
                         try {
                             cmd3 = new OracleCommand(sql, this.oConnection);
+                            cmd3.Transaction = txn;
                             cmd3.Parameters.AddWithValue("pLang", uusilang);
                             cmd3.Parameters.AddWithValue("pKoodi", dataBaseDs1.Tables["VidkaSeli"].Rows[kohta].ItemArray[1].ToString());
                             cmd3.Parameters.AddWithValue("pRivino", dataBaseDs1.Tables["VidkaSeli"].Rows[kohta].ItemArray[2].ToString());
@@ -887,10 +899,12 @@ namespace RegulationEditor {
                             cmd3.Dispose();
                         }
                         catch (OracleException ce) {
+                            txn.Rollback();
                             MessageBox.Show(ce.Message, "Virhe tietokannan alustuksessa");
                             return false;
                         }
                         catch (Exception e) {
+                            txn.Rollback();
                             MessageBox.Show(e.ToString(), "Virhe tietokannan alustuksessa");
                             return false;
                         }
@@ -902,6 +916,7 @@ namespace RegulationEditor {
                         sql = "INSERT INTO VIDKATYPE(KENTTA,KOODI,KUVAUS,VIITE,TASO,PIKAVALINTA,KATKAISUESTO) VALUES( :pKentta, :pKoodi, :pKuvaus, :pViite, :pTaso, :pPikavalinta, :pKatkaisuesto) ";
                         try {
                             cmd3 = new OracleCommand(sql, this.oConnection);
+                            cmd3.Transaction = txn;
                             cmd3.Parameters.AddWithValue("pKentta", dataBaseDs1.Tables["VidkaType"].Rows[kohta].ItemArray[0].ToString());
                             cmd3.Parameters.AddWithValue("pKoodi", dataBaseDs1.Tables["VidkaType"].Rows[kohta].ItemArray[1].ToString());
                             cmd3.Parameters.AddWithValue("pKuvaus", dataBaseDs1.Tables["VidkaType"].Rows[kohta].ItemArray[2].ToString());
@@ -913,16 +928,19 @@ namespace RegulationEditor {
                             cmd3.Dispose();
                         }
                         catch (OracleException ce) {
+                            txn.Rollback();
                             MessageBox.Show(ce.Message, "Virhe tietokannan alustuksessa");
                             return false;
                         }
                         catch (Exception e) {
+                            txn.Rollback();
                             MessageBox.Show(e.ToString(), "Virhe tietokannan alustuksessa");
                             return false;
                         }
                     }
                 }
 
+                txn.Commit();
                 return true;
             }
             return false;
@@ -1399,8 +1417,10 @@ namespace RegulationEditor {
 
                 var ver1 = ParseDouble(CommonTools.TietoKantaVersio.ToString().Replace(".", ","));
 
+                this.ykTxn = this.oConnection.BeginTransaction();
                 if (this.DeleteNPAPREGDESC(libId)) {
                     if (!this.DeleteNPAPREGSETTINGS(libId)) {
+                        this.ykTxn.Rollback();
                         // Virhe poistossa
                         MessageBox.Show("Määräysten poistossa tapahtui virhe. Ei voida jatkaa.", "Tiedonsiirtovirhe");
                         return false;
@@ -1408,20 +1428,24 @@ namespace RegulationEditor {
                     MessageBox.Show("Tallennetaan valittuun kirjastoon tiedostosta \"" + dbfile + "\" taulujen \"NPAPREGSETTINGS\" ja \"NPAPREGDESC\" sisällöt.", "Tiedonsiirto tiedostosta");
                 }
                 else {
+                    this.ykTxn.Rollback();
                     MessageBox.Show("Määräysten poistossa tapahtui virhe. Ei voida jatkaa.", "Tiedonsiirtovirhe");
                     return false;
                 }
 
                 if (!this.InsertNPAPREGSETTINGS(libId)) {
+                    this.ykTxn.Rollback();
                     // Virhe tallennuksessa
                     MessageBox.Show("Määräysten tallennuksessa tapahtui virhe. Ei voida jatkaa.", "Tiedonsiirtovirhe");
                     return false;
                 }
                 if (!this.InsertNPAPREGDESC(libId)) {
+                    this.ykTxn.Rollback();
                     // Virhe tallennuksessa
                     MessageBox.Show("Määräysten tallennuksessa tapahtui virhe. Ei voida jatkaa.", "Tiedonsiirtovirhe");
                     return false;
                 }
+                this.ykTxn.Commit();
                 return true;
             }
             return false;
@@ -1432,6 +1456,7 @@ namespace RegulationEditor {
             OracleCommand cmd5;
             try {
                 cmd5 = new OracleCommand(sql, this.oConnection);
+                cmd5.Transaction = this.ykTxn;
                 cmd5.ExecuteNonQuery();
                 cmd5.Dispose();
             }
@@ -1452,6 +1477,7 @@ namespace RegulationEditor {
             OracleCommand cmd;
             try {
                 cmd = new OracleCommand(sql, this.oConnection);
+                cmd.Transaction = this.ykTxn;
                 cmd.ExecuteNonQuery();
                 cmd.Dispose();
             }
@@ -1476,6 +1502,7 @@ namespace RegulationEditor {
                       ":pLibId, :pCode, :pLayer, :pType, :pSize, :pMapType, :pLegendType, :pTextParams, :pText, :pShortcut, :pTruncate) ";
                 try {
                     cmd7 = new OracleCommand(sql, this.oConnection);
+                    cmd7.Transaction = this.ykTxn;
                     cmd7.Parameters.AddWithValue("pLibId", libId);
                     cmd7.Parameters.AddWithValue("pCode", transYkDs.Tables["NPAPREGSETTINGS"].Rows[i].ItemArray[1].ToString());
                     cmd7.Parameters.AddWithValue("pLayer", transYkDs.Tables["NPAPREGSETTINGS"].Rows[i].ItemArray[2].ToString());
@@ -1515,6 +1542,7 @@ namespace RegulationEditor {
                 ") VALUES(:pLibId, :pCode, :pLang, :pRowNum, :pRow) ";
                 try {
                     cmdnpapdesc = new OracleCommand(sql, this.oConnection);
+                    cmdnpapdesc.Transaction = this.ykTxn;
                     cmdnpapdesc.Parameters.AddWithValue("pLibId", libId);
                     cmdnpapdesc.Parameters.AddWithValue("pCode", transYkDs.Tables["NPAPREGDESC"].Rows[i].ItemArray[1].ToString());
                     cmdnpapdesc.Parameters.AddWithValue("pLang", text);
