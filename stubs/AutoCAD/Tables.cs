@@ -205,7 +205,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal IEnumerable<Entity> Entities => entities.Where(e => !e.erased);
         public Point3d Origin { get; set; }
-        public bool IsLayout => Name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase) || Name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase);
+        public bool IsLayout => Name.StartsWith(ModelSpace, StringComparison.OrdinalIgnoreCase) || Name.StartsWith(PaperSpace, StringComparison.OrdinalIgnoreCase);
         public bool HasAttributeDefinitions => Entities.Any(e => e is AttributeDefinition);
 
         public ObjectId AppendEntity(Entity entity)
