@@ -133,6 +133,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         int Check(int i) { if (i < 0 || i >= verts.Count) throw new Exception(ErrorStatus.InvalidIndex); return i; }
         public bool Plinegen { get; set; }
         internal override Plane PlaneOrNull() => new Plane(new Point3d(0, 0, Elevation), Vector3d.ZAxis);
+        public double Length => CurveMath.Pieces(this).Sum(CurveMath.Length);
 
         int Segments => verts.Count < 2 ? 0 : Closed ? verts.Count : verts.Count - 1;
         void StraightOnly() { if (verts.Any(v => v.Bulge != 0)) throw new Exception(ErrorStatus.NotApplicable, "arc segments"); }

@@ -344,8 +344,7 @@ namespace AreaPlanningKuntaGml
                     {
                         // Get arc midpoint, can't give direct use of bulge
                         double dist1 = pline.GetDistAtPoint(new Point3d(curPoint.X, curPoint.Y, 0));
-                        // the closing arc ends at distance 0: its end is dist1 + its length (chord and bulge)
-                        double dist2 = b == pline.NumberOfVertices ? dist1 + curPoint.GetDistanceTo(nextPoint) * 2 * Math.Atan(curBulge) / Math.Sin(2 * Math.Atan(curBulge)) : pline.GetDistAtPoint(new Point3d(nextPoint.X, nextPoint.Y, 0));
+                        double dist2 = b == pline.NumberOfVertices ? pline.Length : pline.GetDistAtPoint(new Point3d(nextPoint.X, nextPoint.Y, 0));
                         Point3d mid = pline.GetPointAtDist((dist1 + dist2) / 2);
                         AddArc(segElem, curPoint, new Point2d(mid.X, mid.Y), nextPoint);
                     }
