@@ -22,6 +22,7 @@ namespace NPRegulationLibraryEditor
 		public static string dbInfo;
 		public static string userLanguage;
 		public static string rootDirectory;
+		private OracleTransaction txn; // UpdateRegulation: päivitys, poisto ja uudet rivit samassa transaktiossa
 
 		public Database() 
 		{
@@ -223,7 +224,7 @@ namespace NPRegulationLibraryEditor
 
 						try
 						{
-							OracleCommand dataCmd = new OracleCommand(sqlCmdStr, oConnection);
+							OracleCommand dataCmd = new OracleCommand(sqlCmdStr, oConnection, txn);
 							dataCmd.Parameters.Add("regcode", (object)savereg.koodi ?? DBNull.Value);
 							dataCmd.Parameters.Add("regdescrow", (object)splitArray[i] ?? DBNull.Value);
 							dataCmd.ExecuteNonQuery();
@@ -263,7 +264,7 @@ namespace NPRegulationLibraryEditor
 							"SWE" + "'" + ", " + rivi.ToString() + ", :regdescrow)";
 						try
 						{
-							OracleCommand dataCmd = new OracleCommand(sqlCmdStr, oConnection);
+							OracleCommand dataCmd = new OracleCommand(sqlCmdStr, oConnection, txn);
 							dataCmd.Parameters.Add("regcode", (object)savereg.koodi ?? DBNull.Value);
 							dataCmd.Parameters.Add("regdescrow", (object)ruotsiTeksti[j] ?? DBNull.Value);
 							dataCmd.ExecuteNonQuery();
@@ -314,7 +315,7 @@ namespace NPRegulationLibraryEditor
 
 			try
 			{
-				OracleCommand dataCmd = new OracleCommand(sqlCmdStr, oConnection);
+				OracleCommand dataCmd = new OracleCommand(sqlCmdStr, oConnection, txn);
 				dataCmd.Parameters.Add("reglibid", (object)lib ?? DBNull.Value);
 				dataCmd.Parameters.Add("regcode", (object)code ?? DBNull.Value);
 				dataCmd.ExecuteNonQuery();
@@ -404,9 +405,10 @@ namespace NPRegulationLibraryEditor
 				", REGSHORTCUT = " + savereg.PikaAsSql + ", REGTRUNCATE = " + savereg.KatkaisuAsSql + " WHERE REGLIBID = " +
 				lib + " AND REGCODE = :regcode";
 
+			txn = oConnection.BeginTransaction();
 			try
 			{
-				OracleCommand dataCmd = new OracleCommand(sqlCmdStr, oConnection);
+				OracleCommand dataCmd = new OracleCommand(sqlCmdStr, oConnection, txn);
 				dataCmd.Parameters.Add("reglayer", (object)taso ?? DBNull.Value);
 				dataCmd.Parameters.Add("regtext", (object)text ?? DBNull.Value);
 				dataCmd.Parameters.Add("regcode", (object)code ?? DBNull.Value);
@@ -416,19 +418,22 @@ namespace NPRegulationLibraryEditor
 
 			catch (OracleException exb)
 			{
+				txn.Rollback();
 				MessageBox.Show(exb.Message, "Virhe päivitettäessä dataa NPAPREGSETTINGS-tauluun.");
 				return false;
 			}
 			catch (Exception excb)
 			{
+				txn.Rollback();
 				MessageBox.Show(excb.ToString(), "Virhe päivitettäessä dataa NPAPREGSETTINGS-tauluun.");
 				return false;
 			}
 
 			DeleteFromNPAPREGDESC(savereg, oConnection);
 			 
-			if (!SaveToNPAPREGDESC(savereg, oConnection, true)) return false;
+			if (!SaveToNPAPREGDESC(savereg, oConnection, true)) { txn.Rollback(); return false; }
 
+			txn.Commit();
 			return true;
 		}
 

@@ -162,6 +162,16 @@ namespace FinnishValuePack.Tests.RegulationEditor
             Assert.Equal(new[] { "FIN|Oma teksti.", "SWE|Egen text.", "SWE|Andra raden." },
                 Rows("SELECT LANG, RIVI FROM VIDKASELI WHERE KOODI = 'A_150-1' ORDER BY LANG, RIVINO"));
             Assert.Equal(new[] { "1" }, Rows("SELECT PIKAVALINTA FROM VIDKATYPE WHERE KOODI = 'A_150-1'"));
+
+            // a re-save that the database refuses (a value longer than its column) keeps the text rows that were there
+            using (OracleConnection conn = new OracleConnection("User Id=fvp_reg;Password=Salasana1;Data Source=REGDB"))
+            {
+                conn.Open();
+                Assert.False(new SavingDatabase().UpdateRegulation(new Regulation("Uusi teksti.", "arvo, joka on liian pitkä", "A_150-1", "",
+                    "1201 2 2.5 0.0 99 0", "", false, false, false, "", false, "", "", "", ""), conn));
+            }
+            Assert.Equal(new[] { "FIN|Oma teksti.", "SWE|Egen text.", "SWE|Andra raden." },
+                Rows("SELECT LANG, RIVI FROM VIDKASELI WHERE KOODI = 'A_150-1' ORDER BY LANG, RIVINO"));
         }
 
         [Fact]

@@ -10,6 +10,8 @@ namespace RegulationEditor
 	/// </summary>
 	public class SavingDatabase
 	{
+		private OracleTransaction txn; // UpdateRegulation: poisto ja uudet rivit samassa transaktiossa
+
 		public SavingDatabase()
 		{
 			
@@ -48,15 +50,25 @@ namespace RegulationEditor
 			string sql = "";
 			string sqlType = "";
 
+			txn = oConnection.BeginTransaction();
 			if (DeleteVidkaseli(savereg, oConnection) == false)
+			{
+				txn.Rollback();
 				return false;
+			}
 
 			//save text from savereg
 			if (SaveVidkaseli(savereg, oConnection) == false)
+			{
+				txn.Rollback();
 				return false;
+			}
             
 			if (savereg.Kuvaus == "")
+			{
+				txn.Rollback();
 				return false;
+			}
 
 			sql = "UPDATE VIDKATYPE SET KUVAUS = :kuvaus"
 				+ ",VIITE = :viite"
@@ -67,7 +79,7 @@ namespace RegulationEditor
 
 			try
 			{
-				OracleCommand cmd = new OracleCommand(sql, oConnection);
+				OracleCommand cmd = new OracleCommand(sql, oConnection, txn);
 				cmd.Parameters.AddWithValue("kuvaus", TextValue(savereg.Kuvaus));
 				cmd.Parameters.AddWithValue("viite", TextValue(savereg.Viite));
 				cmd.Parameters.AddWithValue("ohje", TextValue(savereg.Info));
@@ -80,7 +92,7 @@ namespace RegulationEditor
 
 					try
 					{
-						OracleCommand cmdInsert = new OracleCommand(sqlType, oConnection);
+						OracleCommand cmdInsert = new OracleCommand(sqlType, oConnection, txn);
 						cmdInsert.Parameters.AddWithValue("koodi", TextValue(savereg.Koodi));
 						cmdInsert.Parameters.AddWithValue("kuvaus", TextValue(savereg.Kuvaus));
 						cmdInsert.Parameters.AddWithValue("viite", TextValue(savereg.Viite));
@@ -90,11 +102,13 @@ namespace RegulationEditor
 					}
 					catch (System.Data.OracleClient.OracleException oe)
 					{
+						txn.Rollback();
 						MessageBox.Show (oe.Message, "Virhe tietokannan päivityksessä");
 						return false;
 					}
 					catch (System.Exception exp)
 					{
+						txn.Rollback();
 						MessageBox.Show (exp.ToString(), "Virhe tietokannan päivityksessä");
 						return false;
 					}
@@ -103,16 +117,19 @@ namespace RegulationEditor
 			}
 			catch (System.Data.OracleClient.OracleException oe)
 			{
+				txn.Rollback();
 				MessageBox.Show (oe.Message, "Virhe tietokannan päivityksessä");
 				return false;
 			}
 			catch (System.Exception exp)
 			{
+				txn.Rollback();
 				MessageBox.Show (exp.ToString(), "Virhe tietokannan päivityksessä");
 				return false;
 			}
 
             SaveClassification(savereg, oConnection);
+			txn.Commit();
             
 			return true;
 		}
@@ -213,7 +230,7 @@ namespace RegulationEditor
 					":rivi, 'FIN', "+ savereg.PassiivinenAsSql +")";
 				try
 				{
-					OracleCommand cmd = new OracleCommand(sql,oConnection);
+					OracleCommand cmd = new OracleCommand(sql,oConnection, txn);
 					cmd.Parameters.AddWithValue("koodi", TextValue(savereg.Koodi));
 					cmd.Parameters.AddWithValue("rivino", i + 1);
 					cmd.Parameters.AddWithValue("arvo", TextValue(savereg.Arvo));
@@ -243,7 +260,7 @@ namespace RegulationEditor
 						":rivi, 'SWE', "+ savereg.PassiivinenAsSql+")";
 					try
 					{
-						OracleCommand cmd = new OracleCommand(sql, oConnection);
+						OracleCommand cmd = new OracleCommand(sql, oConnection, txn);
 						cmd.Parameters.AddWithValue("koodi", TextValue(savereg.Koodi));
 						cmd.Parameters.AddWithValue("rivino", j + 1);
 						cmd.Parameters.AddWithValue("arvo", TextValue(savereg.Arvo));
@@ -317,7 +334,7 @@ namespace RegulationEditor
 			sql = "DELETE FROM VIDKASELI WHERE KOODI = :koodi";
 			try
 			{
-				OracleCommand cmd = new OracleCommand(sql, oConnection);
+				OracleCommand cmd = new OracleCommand(sql, oConnection, txn);
 				cmd.Parameters.AddWithValue("koodi", TextValue(savereg.koodi));
 				cmd.ExecuteNonQuery();
 				cmd.Dispose();
@@ -352,14 +369,14 @@ namespace RegulationEditor
                 if (savereg.AliluokkaId == "")
                 {
                     sql = "DELETE NPAPREGCLASS WHERE REGCODE = :regcode";
-                    cmd = new OracleCommand(sql, oConnection);
+                    cmd = new OracleCommand(sql, oConnection, txn);
                     cmd.Parameters.AddWithValue("regcode", TextValue(savereg.Koodi));
                     cmd.ExecuteNonQuery();
                 }
                 else
                 {
                     sql = "UPDATE NPAPREGCLASS SET SUBCLASSID = :subclassid WHERE REGCODE = :regcode";                    
-                    cmd = new OracleCommand(sql, oConnection);
+                    cmd = new OracleCommand(sql, oConnection, txn);
                     cmd.Parameters.AddWithValue("subclassid", TextValue(savereg.AliluokkaId));
                     cmd.Parameters.AddWithValue("regcode", TextValue(savereg.Koodi));
                     int count = cmd.ExecuteNonQuery();
