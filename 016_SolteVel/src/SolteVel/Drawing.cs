@@ -384,6 +384,7 @@ namespace Cyvovo.Beldalio.SolteVel
 							tr.CurTransaction);
 			
 				ent.Layer = layer;
+				tr.Commit();
 			}
 		}
 
@@ -1465,6 +1466,7 @@ namespace Cyvovo.Beldalio.SolteVel
 												   new TypedValue((int)DxfCode.ExtendedDataControlString, "}"));
 
 				WriteXData(xdata.AppName, ent, rb, tr.CurTransaction);
+				tr.Commit();
 			}
 
 			return true;

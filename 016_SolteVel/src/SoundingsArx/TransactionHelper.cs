@@ -30,13 +30,18 @@ class TransactionHelper : IDisposable
         }
     }
 
+    public void Commit()
+    {
+        if (!existingTr)
+            tr.Commit();
+    }
+
     public void Dispose()
     {
         if (existingTr)
         {
             return;
         }
-        tr.Commit();
         tr.Dispose();
         tr = null;
     }

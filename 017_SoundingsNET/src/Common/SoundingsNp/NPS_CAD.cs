@@ -265,6 +265,7 @@ namespace Cyvovo.Beldalio.SolteVel
                 string oldLayer = ent.Layer;
                 CreateLayer(layer,ent.Color,th.CurTransaction);
                 ent.Layer = layer;
+                th.Commit();
             }
         }
         private void CreateLayer(string layer,Color c,Transaction tr)
@@ -1101,6 +1102,7 @@ namespace Cyvovo.Beldalio.SolteVel
                     new TypedValue((int)DxfCode.ExtendedDataControlString, "}"));
 
                 WriteXData(xdata.AppName, ent, rb, th.CurTransaction);
+                th.Commit();
 
             }
             return true;

@@ -42,14 +42,19 @@ internal class TransactionHelper : IDisposable
 
     #region IDisposable Members
 
+    public void Commit()
+    {
+        if (!existingTr)
+            tr.Commit(); // the outermost helper commits; an inner one leaves it to the outermost
+    }
+
     public void Dispose()
     {
         if (existingTr)
         {
             return; // cannot dispose of "somebody else's" transaction
         }
-        tr.Commit();
-        tr.Dispose();
+        tr.Dispose(); // aborts the changes unless Commit was called
         tr = null;
     }
 
