@@ -391,7 +391,7 @@ namespace AreaPlanningDatabase
             }
 
             string sdoElemString = "1," + it + "," + eii + "," + sdoElemInfoArray;
-            if (numberOfVertices == 2)
+            if (numberOfVertices == 2 && !(pline.Closed | isPolygon))
             {
                 sdoElemString = sdoElemInfoArray;
             }

@@ -207,6 +207,16 @@ namespace FinnishValuePack.Tests.AreaPlanning
         }
 
         [Fact]
+        public void AClosedLineOfTwoArcsIsSavedAsOneCurve()
+        {
+            ApDb.Create("AP_CIRCLE", User);
+            var run = ApDb.Folder("kaava.dwg", "BlockTableRecord Name=\"*Model_Space\"\n  Polyline Handle=300 Closed=1 Layer=\"K01102T__A_120\"\n    V 230,300 1\n    V 270,300 1\n")
+                .Run(ApDb.Script(Publish("AP_CIRCLE", "300"), new[] { "command MILEREXApPublishPlan" }));
+            Assert.True(run.ExitCode == 0, run.Output);
+            Assert.Equal(new[] { "125.7" }, ApDb.Rows("AP_CIRCLE", User, "SELECT round(ST_Length(LINEGEOMETRY)::numeric, 1) FROM NPAPLINEP"));
+        }
+
+        [Fact]
         public void ASolidOfFourCornersIsSavedWithAllFour()
         {
             ApDb.Create("AP_SOLID", User);
