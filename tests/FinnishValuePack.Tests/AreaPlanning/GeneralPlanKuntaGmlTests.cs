@@ -36,7 +36,7 @@ namespace FinnishValuePack.Tests.AreaPlanning
             var run = NewRun().Run(Import(Gml, "tuotu.dwg").Concat(new[] { "lisp (getvar \"VIEWCTR\")" }).ToArray());
             Assert.True(run.ExitCode == 0, run.Output);
             Assert.Contains("[dialogi Toimituksen tiedot]\n\naineistonlahettaja : Esimerkkikunta, kaavoitus\ntoimitusPvm : 2023-06-01\nkuntakoodi : 092\n", run.Output);
-            Assert.Contains("Luettiin tiedostosta 8 kohdetta.", run.Output); // of 9: a posList of unknown dimension is skipped
+            Assert.Contains("Luettiin tiedostosta 9 kohdetta.", run.Output);
             Assert.Contains("(386000.0 6672725.0 0.0)", run.Output); // zoomed to what was drawn
             string dwg = Regex.Replace(run.Read("tuotu.dwg"), "Handle=\\w+ ", "");
             Assert.Contains("Polyline Elevation=0 Closed=1 Layer=\"K00260T__BL820\" Color=256 Visible=1\n    V 385000,6672000 0\n    V 387000,6672000 0\n    V 387000,6673500 0\n    V 385000,6673500 0\n", dwg);
@@ -54,6 +54,7 @@ namespace FinnishValuePack.Tests.AreaPlanning
             Assert.Contains("TextString=\"z\" Height=25 Rotation=0 WidthFactor=1 HorizontalMode=TextMid VerticalMode=TextVerticalMid Layer=\"K00299T__Y_z\"", dwg);
             Assert.Contains("BlockReference Position=386200,6673200,0 Rotation=0 ScaleFactors=1,1,1 Normal=0,0,1 Layer=\"K01301T__Y_sm\" Color=256 Visible=1 Block=\"1301\"", dwg);
             Assert.Contains("DBText Position=385300,6672300,0 AlignmentPoint=385300,6672300,0 TextString=\"sr\" Height=25 ", dwg);
+            Assert.Contains("Layer=\"K00299T__Y_ul\" Color=256 Visible=1\n    V 386100,6672200 0\n    V 386700,6672200 0\n", dwg); // a posList with no srsDimension
         }
 
         [Fact]
@@ -71,7 +72,7 @@ namespace FinnishValuePack.Tests.AreaPlanning
             Assert.Contains("Tiedosto kirjoitettu.", run.Output);
             string gml = run.Read("vienti.gml");
             Assert.Equal(gml, run.Read("YleiskaavaKuntaGMLExport.gml")); // the batch form: the default file, no prompts
-            Assert.Equal(9, Regex.Matches(gml, " gml:id=").Count);
+            Assert.Equal(10, Regex.Matches(gml, " gml:id=").Count);
             Assert.Contains("<ykaava:kaavatunnusYleinen>091-YK-7</ykaava:kaavatunnusYleinen>", gml);
             Assert.Contains("<ykaava:vireilletuloPvm>2021-03-01</ykaava:vireilletuloPvm>", gml);
             Assert.Matches("<ykaava:merkintaaKoskevaMaarays>Asuntoalue.</ykaava:merkintaaKoskevaMaarays>\\s*<ykaava:kaavamerkinta>A</ykaava:kaavamerkinta>", gml);
@@ -81,9 +82,9 @@ namespace FinnishValuePack.Tests.AreaPlanning
             Assert.Matches("<ykaava:kaavamerkinta>z</ykaava:kaavamerkinta>\\s*<ykaava:sijainti>\\s*<gml:Curve srsDimension=\"2\">", gml);
             Assert.Matches("<gml:Point srsDimension=\"2\">\\s*<gml:pos>386500.000 6673300.000</gml:pos>", gml);
             Assert.Matches("<gml:Point srsDimension=\"2\">\\s*<gml:pos>386200.000 6673200.000</gml:pos>\\s*</gml:Point>\\s*</ykaava:sijainti>\\s*<ykaava:vaikutusalue>NaN</ykaava:vaikutusalue>\\s*<ykaava:merkinta>Muinaismuistokohde</ykaava:merkinta>", gml);
-            // read back: the same lines and areas as the first import
-            Assert.Contains("Luettiin tiedostosta 9 kohdetta.", run.Output);
-            string Shapes(string dwg) => string.Join("\n", Regex.Matches(Regex.Replace(run.Read(dwg), "Handle=\\w+ ", ""), "  Polyline .*\n(    V .*\n)+").Cast<Match>().Select(m => m.Value));
+            // read back: the same lines and areas as the first import (the file holds them in another order)
+            Assert.Contains("Luettiin tiedostosta 10 kohdetta.", run.Output);
+            string Shapes(string dwg) => string.Join("\n", Regex.Matches(Regex.Replace(run.Read(dwg), "Handle=\\w+ ", ""), "  Polyline .*\n(    V .*\n)+").Cast<Match>().Select(m => m.Value).OrderBy(m => m));
             Assert.Equal(Shapes("tuotu.dwg"), Shapes("uudelleen.dwg"));
         }
 

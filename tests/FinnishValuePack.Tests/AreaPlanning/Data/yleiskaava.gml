@@ -1,6 +1,6 @@
 <?xml version="1.0" encoding="UTF-8"?>
 <!-- A general plan (yleiskaava 1.0.6) for the import: the plan area, usage areas (a hole; arcs in a PolygonPatch), a special
-     area, special lines (a line string; a curve with an arc; a posList of unknown dimension, which the import skips), point markings (a symbol, a text) and the delivery info. -->
+     area, special lines (a line string; a curve with an arc; a posList with no srsDimension, read as plane coordinates), point markings (a symbol, a text) and the delivery info. -->
 <ykaava:Yleiskaava xmlns:ykaava="http://www.kuntatietopalvelu.fi/gml/yleiskaava" xmlns:gml="http://www.opengis.net/gml"
     xmlns:yht="http://www.kuntatietopalvelu.fi/gml/yhteiset" xmlns:xsi="http://www.w3.org/2001/XMLSchema-instance">
   <ykaava:toimituksenTiedottieto>

@@ -777,7 +777,7 @@ namespace AreaPlanningKuntaGml
                 }
                 parent = parent.ParentNode;
             }
-            return 0;
+            return 2; // srsDimension is optional in GML: without it the positions are plane coordinates, as this document writes them
         }
 
         private string[] ReadCoords(XmlNode posNode)
