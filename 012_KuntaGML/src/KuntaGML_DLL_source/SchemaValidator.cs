@@ -12,6 +12,7 @@ using GARNOTRO.Base.Drawing.Entity;
 using System.Windows.Forms;
 using System.Globalization;
 using System.Xml;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Cyvovo.Beldalio.KuntaGml
@@ -613,6 +614,7 @@ namespace Cyvovo.Beldalio.KuntaGml
         public bool ImportSchemaMappingObject(string sourceFile)
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new SchemaMapBinder();
             if (!File.Exists(sourceFile)) return false;
             FileStream fs = new FileStream(sourceFile, FileMode.Open, FileAccess.Read);
 
@@ -633,6 +635,32 @@ namespace Cyvovo.Beldalio.KuntaGml
             finally
             {
                 fs.Close();
+            }
+        }
+
+        /// <summary>
+        /// Lets a mapping file bring only the types that ExportSchemaMappingObject writes: SchemaMapObject, its type
+        /// enumeration, strings and the generic lists and dictionaries of them.
+        /// </summary>
+        private sealed class SchemaMapBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, name => Array.Find(AppDomain.CurrentDomain.GetAssemblies(),
+                    a => a.GetName().Name == name.Name), null);
+                if (type == null || !IsAllowed(type))
+                    throw new SerializationException("Type not allowed in a schema mapping file: " + typeName);
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+                if (type == typeof(string) || type == typeof(SchemaMapObject) || type == typeof(SchemaMapObject.SmoType))
+                    return true;
+                return type.IsGenericType && type.Assembly == typeof(string).Assembly && type.Namespace == "System.Collections.Generic"
+                    && Array.TrueForAll(type.GetGenericArguments(), IsAllowed);
             }
         }
     }
