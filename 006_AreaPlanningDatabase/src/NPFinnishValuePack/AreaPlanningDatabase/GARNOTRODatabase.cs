@@ -55,6 +55,8 @@ namespace AreaPlanningDatabase
     private Dictionary<int, string> regulationTypeCodes = new Dictionary<int, string>();
     private Dictionary<string, string> mapTypeCodes = new Dictionary<string, string>();
     private Dictionary<string, string> legendTypeCodes = new Dictionary<string, string>();
+    // the thread that made this object (AutoCAD's): the requests run on pool threads, and only that thread may use the Editor
+    private readonly System.Threading.SynchronizationContext mainThread = System.Threading.SynchronizationContext.Current;
 
 		//====================================================================
 
@@ -325,7 +327,8 @@ namespace AreaPlanningDatabase
 				if (!responseTask.IsSuccessStatusCode)
 				{
 					string msg = "(" + responseTask.StatusCode + ") " + responseTask.ReasonPhrase;
-          Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.CurrentDocument.Editor.WriteMessage(msg);
+          System.Threading.SendOrPostCallback write = m => Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.CurrentDocument?.Editor.WriteMessage((string)m);
+          if (mainThread != null) mainThread.Post(write, msg); else write(msg);
 					return null;
 				}
 
