@@ -242,12 +242,12 @@ namespace StringLineEditor
             foreach (var plInfo in sections)
             {
                 var section = plInfo.Value;
-                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.LeftRoadPoints, section.LeftRoadPoints, leftRoadStrings, centerlineNr, tryConnectAtChangeStations);
-                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.RightRoadPoints, section.RightRoadPoints, rightRoadStrings, centerlineNr, tryConnectAtChangeStations);
-                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.LeftSoddingPoints, section.LeftSoddingPoints, leftSoddingStrings, centerlineNr, tryConnectAtChangeStations);
-                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.RightSoddingPoints, section.RightSoddingPoints, rightSoddingStrings, centerlineNr, tryConnectAtChangeStations);
-                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.LeftEdgePoints, section.LeftEdgePoints, leftEdgeStrings, centerlineNr, tryConnectAtChangeStations);
-                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.RightEdgePoints, section.RightEdgePoints, rightEdgeStrings, centerlineNr, tryConnectAtChangeStations);
+                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.LeftRoadPoints, section.LeftRoadPoints, leftRoadStrings, ref centerlineNr, tryConnectAtChangeStations);
+                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.RightRoadPoints, section.RightRoadPoints, rightRoadStrings, ref centerlineNr, tryConnectAtChangeStations);
+                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.LeftSoddingPoints, section.LeftSoddingPoints, leftSoddingStrings, ref centerlineNr, tryConnectAtChangeStations);
+                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.RightSoddingPoints, section.RightSoddingPoints, rightSoddingStrings, ref centerlineNr, tryConnectAtChangeStations);
+                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.LeftEdgePoints, section.LeftEdgePoints, leftEdgeStrings, ref centerlineNr, tryConnectAtChangeStations);
+                DrawOrExtendSection(tr, previousSection == null ? null : previousSection.RightEdgePoints, section.RightEdgePoints, rightEdgeStrings, ref centerlineNr, tryConnectAtChangeStations);
                 previousSection = section;
             }
 
@@ -260,7 +260,7 @@ namespace StringLineEditor
             return true;
         }
         
-        private static void DrawOrExtendSection(Transaction tr, List<Tuple<Point3d, PointInfo>> previousSectionPoints, List<Tuple<Point3d, PointInfo>> sectionPoints, Dictionary<int, Tuple<string, List<Point3d>>> sectionStrings, int centerlineNr, bool tryConnectAtChangeStations)
+        private static void DrawOrExtendSection(Transaction tr, List<Tuple<Point3d, PointInfo>> previousSectionPoints, List<Tuple<Point3d, PointInfo>> sectionPoints, Dictionary<int, Tuple<string, List<Point3d>>> sectionStrings, ref int centerlineNr, bool tryConnectAtChangeStations)
         {            
             if (previousSectionPoints == null || previousSectionPoints.Count != sectionPoints.Count)
             {
